@@ -1,0 +1,146 @@
+using QuanoVio.Modals;
+using QuanoVio.Utilities;
+using Newtonsoft.Json;
+using Refit;
+using Rg.Plugins.Popup.Services;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace QuanoVio
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+	public partial class ForexRatesModal : Rg.Plugins.Popup.Pages.PopupPage
+    {
+        /// <summary>
+        /// Builds the list before assigning ItemsSource, because GetCurrencies replaces
+        /// BindingClass.LstForexModal with a new list and the view must bind to that instance.
+        /// </summary>
+        public ForexRatesModal ()
+        {
+            InitializeComponent();
+            GetCurrencies();
+            listView.ItemsSource = Utilities.BindingClass.LstForexModal;
+            listView.ItemTapped += OnItemSelected;
+        }
+
+        /// <summary>
+        /// Rebuilds the popup rows from LstRates and marks with "true" every row whose Title
+        /// matches a saved selection. IsVisible is a string bound to the checkmark's IsVisible, so
+        /// only "true" or "false" are used.
+        /// </summary>
+        private void GetCurrencies()
+        {
+            List<ForexModal> lst = StaticVariables.LstRates.Select(x => new ForexModal()
+            {
+                IconSource = x.Currency_code == "TRY" ? "TRYC" : x.Currency_code + ".png",
+                IsVisible = "false",
+                Name = x.Currency_name,
+                Title = x.Currency_code,
+
+            }).ToList();
+            foreach (ForexItem item in StaticVariables.LstSelectedForexITems)
+            {
+                // Matches on currency code; a selected item with no matching rate marks nothing.
+                lst.Where(x => x.Title == item.Title).ToList().ForEach(y => y.IsVisible = "true");
+            }
+            Utilities.BindingClass.LstForexModal = lst;
+        }
+
+        async void OnClose(object sender, EventArgs e)
+        {
+            await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAsync();
+        }
+
+        /// <summary>
+        /// Toggles the tapped currency, rewrites the selection list and database, then rebuilds the
+        /// rates screen list.
+        /// </summary>
+        async void OnItemSelected(object sender, ItemTappedEventArgs e)
+        {
+            if (e.Item == null)
+                return;
+
+            // Clearing SelectedItem lets the same row be tapped again to toggle it back.
+            listView.SelectedItem = null;
+            ForexModal itm = e.Item as ForexModal;
+            foreach (ForexModal item in Utilities.BindingClass.LstForexModal)
+            {
+                if (itm.Title == item.Title)
+                {
+                    if (item.IsVisible == "false")
+                        item.IsVisible = "true";
+                    else
+                    {
+                        item.IsVisible = "false";
+                        // Only deselection deletes; selected rows are saved again in the loop
+                        // below on every tap.
+                        await App.Database.DeleteForexRatesItemAsync(new ForexItem() { Title = item.Title, Name = item.Name });
+                    }
+                }
+            }
+            var lstRate = Utilities.BindingClass.LstForexModal.Where(x => x.IsVisible == "true").ToList();
+            // The selection list is rebuilt from the checkmarked rows, so its order follows
+            // LstRates, not tap order.
+            StaticVariables.LstSelectedForexITems = new List<ForexItem>();
+            if (lstRate.Count > 0)
+            {
+                foreach (ForexModal _item in lstRate)
+                {
+                    ForexItem fx = new ForexItem
+                    {
+                        Title = _item.Title,
+                        Name = _item.Name,
+                    };
+                    StaticVariables.LstSelectedForexITems.Add(fx);
+                    await App.Database.SaveForexRatesItemAsync(fx);
+                }
+            }
+
+
+            // With no rates loaded, the screen's ForexItems is left unchanged even though the
+            // selection changed.
+            if (StaticVariables.LstRates.Count > 0)
+            {
+                List<ForexItem> lstForeXItems = new List<ForexItem>();
+                // Any CurrencyType other than exactly "Buying Rate" shows High; "Buying Rate"
+                // shows Low.
+                if (Utilities.BindingClass.ForexRatesScreenVM.CurrencyType == "Buying Rate")
+                {
+                    lstForeXItems = StaticVariables.LstRates.Select(x => new ForexItem()
+                    {
+                        Name = x.Currency_name,
+                        Title = x.Currency_code,
+                        IconSource = x.Currency_code == "TRY" ? "TRYC" : x.Currency_code + ".png",
+                        Rate = string.Format("{0:0.00}", Convert.ToDouble(x.Low))
+                    }).ToList();
+                }
+                else
+                {
+                    lstForeXItems = StaticVariables.LstRates.Select(x => new ForexItem()
+                    {
+                        Name = x.Currency_name,
+                        Title = x.Currency_code,
+                        IconSource = x.Currency_code == "TRY" ? "TRYC" : x.Currency_code + ".png",
+                        Rate = string.Format("{0:0.00}", Convert.ToDouble(x.High))
+                    }).ToList();
+                }
+
+                // Join keeps LstRates order and yields one entry per matching pair, so an empty
+                // selection gives an empty list.
+                List<ForexItem> filteredList = lstForeXItems.Join(
+                                StaticVariables.LstSelectedForexITems,
+                                 x => x.Title,
+                                 y => y.Title,
+                                 (x, y) => x
+                              ).ToList();
+
+
+                var json = JsonConvert.SerializeObject(StaticVariables.LstSelectedForexITems);
+                Utilities.BindingClass.ForexRatesScreenVM.ForexItems = filteredList;
+            }
+        }
+    }
+}

@@ -1,0 +1,34 @@
+using System.ComponentModel;
+using System.Runtime.CompilerServices;
+using Xamarin.Forms;
+
+namespace QuanoVio.ViewModal
+{
+    /// <summary>
+    /// Holds one HTML page for a web view. BindingClass keeps the shared instance that screens bind
+    /// to.
+    /// </summary>
+    public class MoneyGramVM : INotifyPropertyChanged
+    {
+        private HtmlWebViewSource _source;
+        public event PropertyChangedEventHandler PropertyChanged;
+        public void OnPropertyChanged([CallerMemberName] string name = "")
+        {
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(name));
+        }
+        public HtmlWebViewSource HtmlSource
+        {
+            get { return _source; }
+            set
+            {
+                // Reference comparison: a new HtmlWebViewSource notifies, but editing Html on the
+                // existing one raises nothing from this class.
+                if (_source != value)
+                {
+                    this._source = value;
+                    OnPropertyChanged(nameof(HtmlSource));
+                }
+            }
+        }
+    }
+}
