@@ -4,7 +4,6 @@ using Xamarin.Forms.Xaml;
 
 namespace QuanoVio
 {
-    [XamlFilePath("App.xaml")]
     public partial class App : Application
     {
         static QuanoVioDatabase database;

@@ -147,7 +147,7 @@ namespace QuanoVio
                 // this target even if no route comes back.
                 SelectedPosition.Latitude = lattitude;
                 SelectedPosition.Longitude = longitude;
-                var result = await RestService.For<IRefitData>("https://maps.googleapis.com/maps/api/directions").GetDirectionJson(position.Latitude.ToString() + "," + position.Longitude.ToString(), lattitude.ToString() + "," + longitude.ToString(), "YOUR_GOOGLE_API_KEY");
+                var result = await RestService.For<IRefitData>(StaticVariables.DirectionsAPILink).GetDirectionJson(position.Latitude.ToString() + "," + position.Longitude.ToString(), lattitude.ToString() + "," + longitude.ToString(), "YOUR_GOOGLE_API_KEY");
 
 
                 if (result.StatusCode == System.Net.HttpStatusCode.OK)

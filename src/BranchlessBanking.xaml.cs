@@ -5,7 +5,6 @@ using Xamarin.Forms.Xaml;
 namespace QuanoVio
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    [XamlFilePath("BranchlessBanking.xaml")]
     public partial class BranchlessBanking : ContentPage
     {
         public BranchlessBanking()

@@ -1,5 +1,4 @@
 using QuanoVio.Control;
-using QuanoVio.Enums;
 using QuanoVio.Utilities;
 using Rg.Plugins.Popup.Services;
 using System;

@@ -17,6 +17,8 @@ namespace QuanoVio
         /// <summary>
         /// Builds the list before assigning ItemsSource, because GetCurrencies replaces
         /// BindingClass.LstForexModal with a new list and the view must bind to that instance.
+        /// GetCurrencies runs first so ItemsSource gets the list it just built; binding earlier
+        /// would show the previous list.
         /// </summary>
         public ForexRatesModal ()
         {
@@ -30,6 +32,9 @@ namespace QuanoVio
         /// Rebuilds the popup rows from LstRates and marks with "true" every row whose Title
         /// matches a saved selection. IsVisible is a string bound to the checkmark's IsVisible, so
         /// only "true" or "false" are used.
+        /// Rows start unchecked, then any whose code is in LstSelectedForexITems is set to "true".
+        /// "TRY" maps to icon "TRYC"; every other code to "&lt;code&gt;.png", e.g. "USD" gives
+        /// "USD.png".
         /// </summary>
         private void GetCurrencies()
         {
@@ -64,10 +69,13 @@ namespace QuanoVio
                 return;
 
             // Clearing SelectedItem lets the same row be tapped again to toggle it back.
+            // Resetting selection keeps the row free to be tapped again.
             listView.SelectedItem = null;
             ForexModal itm = e.Item as ForexModal;
             foreach (ForexModal item in Utilities.BindingClass.LstForexModal)
             {
+                // Every row with the tapped Title flips, so duplicate codes in LstRates toggle
+                // together.
                 if (itm.Title == item.Title)
                 {
                     if (item.IsVisible == "false")
@@ -77,6 +85,8 @@ namespace QuanoVio
                         item.IsVisible = "false";
                         // Only deselection deletes; selected rows are saved again in the loop
                         // below on every tap.
+                        // Removal happens here while the row is still known; saving afterwards
+                        // covers only checked rows.
                         await App.Database.DeleteForexRatesItemAsync(new ForexItem() { Title = item.Title, Name = item.Name });
                     }
                 }
@@ -84,6 +94,8 @@ namespace QuanoVio
             var lstRate = Utilities.BindingClass.LstForexModal.Where(x => x.IsVisible == "true").ToList();
             // The selection list is rebuilt from the checkmarked rows, so its order follows
             // LstRates, not tap order.
+            // A new list is assigned rather than cleared, so holders of the old reference keep the
+            // old selection.
             StaticVariables.LstSelectedForexITems = new List<ForexItem>();
             if (lstRate.Count > 0)
             {
@@ -95,6 +107,8 @@ namespace QuanoVio
                         Name = _item.Name,
                     };
                     StaticVariables.LstSelectedForexITems.Add(fx);
+                    // Each remaining selection is saved again on every tap, one awaited write per
+                    // item.
                     await App.Database.SaveForexRatesItemAsync(fx);
                 }
             }
@@ -130,6 +144,7 @@ namespace QuanoVio
 
                 // Join keeps LstRates order and yields one entry per matching pair, so an empty
                 // selection gives an empty list.
+                // Only rates whose code is selected remain, in LstRates order.
                 List<ForexItem> filteredList = lstForeXItems.Join(
                                 StaticVariables.LstSelectedForexITems,
                                  x => x.Title,

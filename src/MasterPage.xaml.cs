@@ -78,7 +78,7 @@ namespace QuanoVio
                         // wide logo, or a small icon beside the title. Keep exactly one of them
                         // "True" per provider, or the row shows both layouts or is left blank.
                         IconSource = "WUM.png",
-                        TargetType = typeof(Views.Pages.WesternUnionReceive),
+                        TargetType = typeof(WesternUnionReceive),
                         BarBackGroundColor = "#000000",
                         BarTextColor = "#ffffff",
                         IsText = "False",
@@ -89,7 +89,7 @@ namespace QuanoVio
                     new MasterPageGrouped
                     {
                         IconSource = "MGFull.png",
-                        TargetType = typeof(Views.Pages.MoneyGramReceive),
+                        TargetType = typeof(MoneyGramReceive),
                         BarBackGroundColor = "#ffffff",
                         BarTextColor = "#000000",
                         IsText = "False",
@@ -100,7 +100,7 @@ namespace QuanoVio
                     new MasterPageGrouped
                     {
                         IconSource = "RiaFull.png",
-                        TargetType = typeof(Views.Pages.RiaReceive),
+                        TargetType = typeof(RiaReceive),
                         BarBackGroundColor = "#ffffff",
                         BarTextColor = "#000000",
                         IsText = "False",
@@ -120,7 +120,7 @@ namespace QuanoVio
                     new MasterPageGrouped
                     {
                         IconSource = "WUM.png",
-                        TargetType = typeof(Views.Pages.WesternUnionReceive),
+                        TargetType = typeof(WesternUnionReceive),
                         BarBackGroundColor = "#000000",
                         BarTextColor = "#ffffff",
                         IsText = "False",
@@ -131,7 +131,7 @@ namespace QuanoVio
                     new MasterPageGrouped
                     {
                         IconSource = "MGFull.png",
-                        TargetType = typeof(Views.Pages.MoneyGramSend),
+                        TargetType = typeof(MoneyGramSend),
                         BarBackGroundColor = "#ffffff",
                         BarTextColor = "#000000",
                         IsText = "False",
@@ -142,7 +142,7 @@ namespace QuanoVio
                     new MasterPageGrouped
                     {
                         IconSource = "TelegraphicTransfer.png",
-                        TargetType = typeof(Views.Pages.TelegraphicTransfer),
+                        TargetType = typeof(TelegraphicTransfer),
                         BarBackGroundColor = "#ff054ca1",
                         BarTextColor = "#ffffff",
                         IsText = "True",
