@@ -41,13 +41,14 @@ namespace QuanoVio
                     if (ForexRates != null)
                     {
                         // "TRY" gets the icon "TRYC" with no extension; other codes get code plus
-                        // ".png", e.g. "USD.png". A high of 3.6725 shows as "3.67".
+                        // ".png", e.g. "USD.png". "Buying Rate" lists the low, so a low of 3.6725
+                        // shows as "3.67".
                         var DBForexValue = ForexRates.Select(x => new ForexItem
                         {
                             Name = x.currency_name,
                             Title = x.currency_code,
                             IconSource = x.currency_code == "TRY" ? "TRYC" : x.currency_code + ".png",
-                            Rate = string.Format("{0:0.00}", x.high)
+                            Rate = string.Format("{0:0.00}", x.low)
                         }).ToList();
 
                         StaticVariables.LstRates = ForexRates.Select(x => new Modals.Rate()

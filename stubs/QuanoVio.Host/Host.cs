@@ -160,6 +160,30 @@ namespace QuanoVio.Host
         }
     }
 
+    /// <summary>
+    /// The phone's permission dialog, answered "Allow". Xamarin.Essentials has no permissions on
+    /// this platform, so its platform permission check and request are answered Granted here.
+    /// </summary>
+    static class PermissionDialog
+    {
+        static bool patched;
+
+        public static void Allow()
+        {
+            if (patched) return;
+            patched = true;
+            var harmony = new HarmonyLib.Harmony("QuanoVio.Host");
+            foreach (var name in new[] { "CheckStatusAsync", "RequestAsync" })
+                harmony.Patch(typeof(Xamarin.Essentials.Permissions.BasePlatformPermission).GetMethod(name), prefix: new HarmonyLib.HarmonyMethod(typeof(PermissionDialog).GetMethod(nameof(Granted), BindingFlags.Static | BindingFlags.NonPublic)));
+        }
+
+        static bool Granted(ref Task<Xamarin.Essentials.PermissionStatus> __result)
+        {
+            __result = Task.FromResult(Xamarin.Essentials.PermissionStatus.Granted);
+            return false;
+        }
+    }
+
     /// <summary>There is no SMS inbox here, so nothing is listened to.</summary>
     class SmsRetriever : IListenToSmsRetriever
     {
@@ -193,6 +217,7 @@ namespace QuanoVio.Host
             host.Loop.Start();
             host.Loop.Invoke(() =>
             {
+                PermissionDialog.Allow();
                 Device.PlatformServices = new PlatformServices(host);
                 Device.SetIdiom(TargetIdiom.Phone);
                 DependencyService.RegisterSingleton<ISystemResourcesProvider>(new SystemResources());

@@ -1,0 +1,65 @@
+using System.Linq;
+using Plugin.Connectivity;
+using Xunit;
+
+namespace QuanoVio.Tests
+{
+    public class StartTests : AppTest
+    {
+        [Fact]
+        public void StartShowsTheDefaultCurrenciesWithTheirBuyingRatesAndStoresTheFirstLoad()
+        {
+            Start();
+            See("Buying Rate");
+            foreach (var rate in new[] { "USD", "279.80", "GBP", "372.90", "UAE", "76.10", "KWD", "908.00", "SAR", "74.40", "Last Updated:", "00:5" })
+                See(rate);
+            DontSee("EUR");
+            See("Add/Remove Currencies");
+            Assert.True(Host.WaitFor("00:5") && Host.Screen.Contains("Disclaimer"));
+            Assert.True(SpinUntil(() => App.Database.GetDDTTratesTable().Result.Count > 0));
+            Assert.NotEmpty(App.Database.GetBranchLocatorVMsAsync().Result);
+            Assert.NotEmpty(App.Database.GetContactUsAsync().Result);
+            Assert.NotEmpty(App.Database.GetNewsAndPromotionsAsync().Result);
+            Assert.NotEmpty(App.Database.GetDDTTchargesListAsync().Result);
+            Assert.Equal(5, App.Database.GetForexRatesItemAsync().Result.Count);
+        }
+
+        [Fact]
+        public void OfflineStartListsTheStoredBuyingRates()
+        {
+            Start();
+            CrossConnectivity.Current.IsConnected = false;
+            Restart();
+            See("USD");
+            See("279.80");
+            DontSee("281.50");
+        }
+
+        [Fact]
+        public void OfflineStartWithNothingStoredAlertsAndOpensWithoutRates()
+        {
+            CrossConnectivity.Current.IsConnected = false;
+            Host = QuanoVio.Host.PhoneHost.Start();
+            See("[dialog] Alert! / No internet connection.", 20);
+            Do("tap Ok");
+            See("== Forex Rates ==");
+            DontSee("USD");
+        }
+
+        [Fact]
+        public void BackOnTheFirstScreenAsksToExitAndYesEndsTheApp()
+        {
+            Start();
+            Do("back");
+            See("Are you sure you want to exit?");
+            Do("tap No");
+            Assert.False(Host.Ended);
+            Do("back");
+            See("Are you sure you want to exit?");
+            Do("tap Yes");
+            Assert.True(Host.EndedEvent.Wait(5000));
+        }
+
+        static bool SpinUntil(System.Func<bool> condition) => System.Threading.SpinWait.SpinUntil(condition, 10000);
+    }
+}
