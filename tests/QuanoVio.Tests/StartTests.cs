@@ -15,7 +15,11 @@ namespace QuanoVio.Tests
                 See(rate);
             DontSee("EUR");
             See("Add/Remove Currencies");
-            Assert.True(Host.WaitFor("00:5") && Host.Screen.Contains("Disclaimer"));
+            See("Disclaimer");
+            // At zero the countdown loads the rates again, which starts it from 60.
+            OnMain(() => QuanoVio.Utilities.StaticVariables.TimmerValue = 2);
+            See("00:00");
+            See("00:59");
             Assert.True(SpinUntil(() => App.Database.GetDDTTratesTable().Result.Count > 0));
             Assert.NotEmpty(App.Database.GetBranchLocatorVMsAsync().Result);
             Assert.NotEmpty(App.Database.GetContactUsAsync().Result);
