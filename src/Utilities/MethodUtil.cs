@@ -1371,7 +1371,7 @@ namespace QuanoVio.Utilities
                             // The table is replaced only when rows were returned. If the bulk save
                             // fails after the delete, the DD/TT rates stay empty until the next
                             // successful call.
-                            await App.Database.DeleteAllDDTTRates();
+                            await App.Database.DeleteAllDDTTrates();
                             await App.Database.BulkSaveDDTTrates(ddttratesList);
 
                         }
