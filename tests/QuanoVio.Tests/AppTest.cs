@@ -72,6 +72,18 @@ namespace QuanoVio.Tests
         {
             SQLiteAsyncConnection.ResetPool();
             File.Delete(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "QuanoVioDb.db3"));
+            CrossConnectivity.Current.IsConnected = true;
+            NotificationCenter.Current.Clear();
+            ResetApp();
+        }
+
+        /// <summary>
+        /// What a new launch of the app starts from: its statics as first set, no popups, no
+        /// loading, the settings pointed at the test server. The database and the device's
+        /// network and notifications stay.
+        /// </summary>
+        static void ResetApp()
+        {
             typeof(App).GetField("database", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             ResetStatics(typeof(StaticVariables));
             ResetStatics(typeof(BindingClass));
@@ -81,8 +93,6 @@ namespace QuanoVio.Tests
             StaticVariables.APILinkXPRT = "http://" + ip + ":5080";
             StaticVariables.APILink = "http://" + ip + ":80";
             StaticVariables.DirectionsAPILink = "http://" + ip + ":5080/maps/api/directions";
-            CrossConnectivity.Current.IsConnected = true;
-            NotificationCenter.Current.Clear();
             while (PopupNavigation.Instance.PopupStack.Count > 0) PopupNavigation.Instance.PopAsync();
             Acr.UserDialogs.UserDialogs.Instance.HideLoading();
         }
@@ -110,10 +120,11 @@ namespace QuanoVio.Tests
             See(firstScreen, 20);
         }
 
-        /// <summary>Ends this run of the app, so the next Start begins again as a new launch.</summary>
+        /// <summary>Ends this run of the app and launches it again on the same database.</summary>
         protected void Restart(string firstScreen = "== Forex Rates ==")
         {
             Host.End();
+            ResetApp();
             Start(firstScreen);
         }
 

@@ -126,11 +126,8 @@ namespace QuanoVio.Tests
         {
             Start();
             Assert.True(System.Threading.SpinWait.SpinUntil(() => App.Database.GetDDTTratesTable().Result.Count > 0, 10000));
-            // A new launch is a new process: the start-once flag begins false again. The second
-            // load inserts rows under new keys.
-            Host.End();
-            StaticVariables.ApplicationStarted = false;
-            Start();
+            // The second launch's load inserts rows under new keys.
+            Restart();
             Assert.True(System.Threading.SpinWait.SpinUntil(() => App.Database.GetDDTTratesTable().Result.Any(x => x.UID > 8), 10000));
             Assert.Equal(8, App.Database.GetDDTTratesTable().Result.Count);
 
