@@ -44,7 +44,7 @@ namespace QuanoVio.Tests
                 if (!online)
                 {
                     CrossConnectivity.Current.IsConnected = false;
-                    NewLaunch();
+                    Restart();
                 }
                 Do("menu");
                 Do("tap Contact us");
@@ -84,7 +84,7 @@ namespace QuanoVio.Tests
 
             // Offline, a new launch shows the cache, still without the deleted item.
             CrossConnectivity.Current.IsConnected = false;
-            NewLaunch();
+            Restart();
             Do("menu");
             Do("tap News And Promotions");
             See(Headers[1]);
@@ -96,7 +96,7 @@ namespace QuanoVio.Tests
                 db.DeleteNewsAndPromotionsAsync(news.RefNumber).Wait();
             NotificationCenter.Current.Clear();
             CrossConnectivity.Current.IsConnected = true;
-            NewLaunch();
+            Restart();
             Assert.True(SpinUntil(() => NotificationCenter.Current.Shown.Count == 3));
             Assert.Equal(Headers.Skip(1), NotificationCenter.Current.Shown.Select(n => n.Title));
             Assert.Equal(Headers.Skip(1), db.GetNewsAndPromotionsAsync().Result.Select(n => n.Header));
@@ -107,19 +107,6 @@ namespace QuanoVio.Tests
         {
             OnMain(() => { Host.Find<ListView>("listView").BeginRefresh(); return 0; });
             Assert.True(SpinUntil(() => !OnMain(() => Host.Find<ListView>("listView").IsRefreshing)));
-        }
-
-        /// <summary>
-        /// Ends the app and launches it again as a new process would: the in-memory start flag and
-        /// page lists are gone, the database stays.
-        /// </summary>
-        void NewLaunch()
-        {
-            Host.End();
-            StaticVariables.ApplicationStarted = false;
-            BindingClass.NewsAndPromotionsVMPage = new NewsAndPromotionsVMPage();
-            BindingClass.ContactUsVMPage = new ContactUsVMPage();
-            Start();
         }
 
         static bool SpinUntil(System.Func<bool> condition) => SpinWait.SpinUntil(condition, 10000);
