@@ -31,8 +31,8 @@ namespace QuanoVio
             base.OnAppearing();
             UserDialogs.Instance.ShowLoading();
             // The view model is filled by GetRegisteredUser, which runs without being awaited from
-            // the constructor. Binding here reads whatever BindingClass.EditProfileVM holds when
-            // the page appears.
+            // the constructor and binds the page again to the view model it makes, so the entries
+            // and Save use the same one even when the page appears before it has run.
             BindingContext = BindingClass.EditProfileVM;
             UserDialogs.Instance.HideLoading();
         }
@@ -59,6 +59,7 @@ namespace QuanoVio
                     BImage = RegisterUser.CnicBackImage,
                     PImage = RegisterUser.ProfilePicture
                 };
+                BindingContext = BindingClass.EditProfileVM;
             }
         }
 
