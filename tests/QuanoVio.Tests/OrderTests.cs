@@ -31,7 +31,7 @@ namespace QuanoVio.Tests
         [Fact]
         public void ApprovedUserPlacesATelegraphicTransferOrderThatTheServerNumbersAndTheAppStores()
         {
-            Registered("923001110001", false);
+            Registered("923007770001", false);
             Start();
             Do("menu");
             Do("tap Place Order");
@@ -39,7 +39,7 @@ namespace QuanoVio.Tests
             Do("tap Ok");
             See("== Forex Rates ==");
 
-            Server(HttpMethod.Post, "/backoffice/approve?phone=923001110001");
+            Server(HttpMethod.Post, "/backoffice/approve?phone=923007770001");
             Do("menu");
             Do("tap Place Order");
             See("== Create Order ==");
@@ -76,7 +76,7 @@ namespace QuanoVio.Tests
 
             var stored = OnMain(() => App.Database.GetOrdersListAsync().Result).Single();
             var sent = JsonConvert.DeserializeObject<List<OrderUserVM>>(JsonConvert.DeserializeObject<string>(
-                Server(HttpMethod.Get, "/api/Orders?phone=923001110001&cnic=" + Cnic))).Single();
+                Server(HttpMethod.Get, "/api/Orders?phone=923007770001&cnic=" + Cnic))).Single();
             Assert.True(stored.UID > 0);
             Assert.Equal(sent.UID, stored.UID);
             Assert.Equal(("Telegraphic Transfer", "GBP", 100.0, 37800.0, "20", "Karachi Clifton Branch", "please call", "Pending", "Ali Khan"),
@@ -86,11 +86,11 @@ namespace QuanoVio.Tests
         [Fact]
         public void MyOrdersShowsTheServersOrdersAndAPullShowsTheNewStatusInItsColour()
         {
-            Registered("923001110002", true);
+            Registered("923007770002", true);
             var order = JsonConvert.DeserializeObject<OrderUserVM>(JsonConvert.DeserializeObject<string>(Post("/api/Order", new OrderUserVM
             {
                 ProductOrdered = "FC Buying", Currency = "USD", Amount = 50, Amount_get_pay = 14075, preferredBranch = "Lahore Gulberg Branch",
-                phoneNumber = "923001110002", CNIC = Cnic
+                phoneNumber = "923007770002", CNIC = Cnic
             })));
             Start();
             Do("menu");
