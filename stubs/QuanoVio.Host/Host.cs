@@ -390,11 +390,9 @@ namespace QuanoVio.Host
             var titleView = NavigationPage.GetTitleView(page);
             if (titleView != null) Walk(titleView, sb, null, 1);
             if (page is ContentPage content) Walk(content.Content, sb, null, 1);
-            if (UserDialogsLoading()) sb.AppendLine("[loading]");
+            if (Acr.UserDialogs.UserDialogs.Instance.IsLoading) sb.AppendLine("[loading]");
             return sb.ToString();
         }
-
-        static bool UserDialogsLoading() => Acr.UserDialogs.UserDialogs.Instance.IsLoading;
 
         void Add(StringBuilder sb, string line, string text, Action tap, int depth)
         {

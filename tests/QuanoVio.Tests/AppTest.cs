@@ -36,7 +36,6 @@ namespace QuanoVio.Tests
             while (!Directory.Exists(Path.Combine(root, "stubs"))) root = Path.GetDirectoryName(root);
             var dll = Directory.GetFiles(Path.Combine(root, "stubs", "QuanoVio.Server", "bin"), "QuanoVio.Server.dll", SearchOption.AllDirectories).First();
             server = Process.Start(new ProcessStartInfo("dotnet", $"\"{dll}\" --urls \"http://{Ip}:5080;http://{Ip}:80\"") { RedirectStandardOutput = true, WorkingDirectory = Path.GetDirectoryName(dll) });
-            server.OutputDataReceived += (s, e) => { };
             server.BeginOutputReadLine();
             for (int i = 0; i < 100 && !Reachable(Ip, 80); i++) Thread.Sleep(100);
         }
@@ -145,6 +144,9 @@ namespace QuanoVio.Tests
             Host.Loop.Invoke(() => value = get());
             return value;
         }
+
+        /// <summary>Waits up to ten seconds for the condition.</summary>
+        protected static bool Until(Func<bool> condition) => SpinWait.SpinUntil(condition, 10000);
 
         protected static string Server(HttpMethod method, string path)
         {

@@ -71,7 +71,6 @@ namespace QuanoVio.Tests
             return rows.Where(r => r.Contains("(checkmark)")).Select(r => r.First(x => !x.StartsWith("(")));
         }
 
-        internal static bool Until(Func<bool> condition) => SpinWait.SpinUntil(condition, 10000);
     }
 
     public class CurrencyConverterTests : AppTest
@@ -164,7 +163,7 @@ namespace QuanoVio.Tests
         void Pick(string row)
         {
             Do("tap " + row);
-            Assert.True(ForexRatesTests.Until(() => !Host.Screen.Contains("-- popup --")), Host.Screen);
+            Assert.True(Until(() => !Host.Screen.Contains("-- popup --")), Host.Screen);
         }
 
         (double, double) Fonts() => OnMain(() => (BindingClass.currenciesModel.LeftFont, BindingClass.currenciesModel.RightFont));

@@ -28,7 +28,7 @@ namespace QuanoVio.Tests
             Assert.Equal(2, Host.Screen.Split("(picture)").Length - 1);
             Do("tap Delete");
             See("Extended Saturday Hours");
-            Assert.True(SpinUntil(() => !Host.Screen.Contains("Zero Charges")), Host.Screen);
+            Assert.True(Until(() => !Host.Screen.Contains("Zero Charges")), Host.Screen);
             Pull();
             See("Live Open Market Rates");
             DontSee("Zero Charges");
@@ -59,7 +59,7 @@ namespace QuanoVio.Tests
             Start();
             var db = App.Database;
             // The first load: every item is new, gets one notification and is stored with its images.
-            Assert.True(SpinUntil(() => db.GetNewsAndPromotionsAsync().Result.Count == 4));
+            Assert.True(Until(() => db.GetNewsAndPromotionsAsync().Result.Count == 4));
             Assert.Equal(Headers, NotificationCenter.Current.Shown.Select(n => n.Title));
             Assert.Equal(new[] { 1, 2, 1, 0 }, db.GetNewsAndPromotionsAsync().Result.Select(n => n.Image.Count));
 
@@ -97,7 +97,7 @@ namespace QuanoVio.Tests
             NotificationCenter.Current.Clear();
             CrossConnectivity.Current.IsConnected = true;
             Restart();
-            Assert.True(SpinUntil(() => NotificationCenter.Current.Shown.Count == 3));
+            Assert.True(Until(() => NotificationCenter.Current.Shown.Count == 3));
             Assert.Equal(Headers.Skip(1), NotificationCenter.Current.Shown.Select(n => n.Title));
             Assert.Equal(Headers.Skip(1), db.GetNewsAndPromotionsAsync().Result.Select(n => n.Header));
         }
@@ -106,9 +106,8 @@ namespace QuanoVio.Tests
         void Pull()
         {
             OnMain(() => { Host.Find<ListView>("listView").BeginRefresh(); return 0; });
-            Assert.True(SpinUntil(() => !OnMain(() => Host.Find<ListView>("listView").IsRefreshing)));
+            Assert.True(Until(() => !OnMain(() => Host.Find<ListView>("listView").IsRefreshing)));
         }
 
-        static bool SpinUntil(System.Func<bool> condition) => SpinWait.SpinUntil(condition, 10000);
     }
 }

@@ -125,10 +125,10 @@ namespace QuanoVio.Tests
         public void DDTTRatesAreKeptOnceAcrossStartsAndTheOrderAmountFollowsProductCurrencyAndChargesType()
         {
             Start();
-            Assert.True(System.Threading.SpinWait.SpinUntil(() => App.Database.GetDDTTratesTable().Result.Count > 0, 10000));
+            Assert.True(Until(() => App.Database.GetDDTTratesTable().Result.Count > 0));
             // The second launch's load inserts rows under new keys.
             Restart();
-            Assert.True(System.Threading.SpinWait.SpinUntil(() => App.Database.GetDDTTratesTable().Result.Any(x => x.UID > 8), 10000));
+            Assert.True(Until(() => App.Database.GetDDTTratesTable().Result.Any(x => x.UID > 8)));
             Assert.Equal(8, App.Database.GetDDTTratesTable().Result.Count);
 
             // Nothing shows the view model here, so it is driven from the test's thread.

@@ -242,7 +242,6 @@ namespace QuanoVio.Tests
 
         static RegisterUser Stored() => App.Database.GetRegisterUser().Result.Single();
 
-        static bool Until(Func<bool> condition) => SpinWait.SpinUntil(condition, 10000);
 
         /// <summary>
         /// Opens Edit Profile and waits for the stored user it loads (a new view model the page

@@ -20,7 +20,7 @@ namespace QuanoVio.Tests
             OnMain(() => QuanoVio.Utilities.StaticVariables.TimmerValue = 2);
             See("00:00");
             See("00:59");
-            Assert.True(SpinUntil(() => App.Database.GetDDTTratesTable().Result.Count > 0));
+            Assert.True(Until(() => App.Database.GetDDTTratesTable().Result.Count > 0));
             Assert.NotEmpty(App.Database.GetBranchLocatorVMsAsync().Result);
             Assert.NotEmpty(App.Database.GetContactUsAsync().Result);
             Assert.NotEmpty(App.Database.GetNewsAndPromotionsAsync().Result);
@@ -64,6 +64,5 @@ namespace QuanoVio.Tests
             Assert.True(Host.EndedEvent.Wait(5000));
         }
 
-        static bool SpinUntil(System.Func<bool> condition) => System.Threading.SpinWait.SpinUntil(condition, 10000);
     }
 }
