@@ -1,6 +1,7 @@
 // Stand-in for the Plugin.LocalNotification package: keeps every request shown, in order (Shown),
 // and a tray by NotificationId where a later request replaces an earlier one with the same id
-// (Tray). Clear() empties both.
+// (Tray), and tells the phone of each as it is shown (Notified). Clear() empties both.
+using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -32,6 +33,8 @@ namespace Plugin.LocalNotification
             get { lock (gate) { return tray.Values.ToList(); } }
         }
 
+        public event Action<NotificationRequest> Notified;
+
         public void Show(NotificationRequest request)
         {
             lock (gate)
@@ -39,6 +42,7 @@ namespace Plugin.LocalNotification
                 shown.Add(request);
                 tray[request.NotificationId] = request;
             }
+            Notified?.Invoke(request);
         }
 
         public void Clear()

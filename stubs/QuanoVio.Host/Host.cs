@@ -13,6 +13,8 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Threading.Tasks;
+using Plugin.Connectivity;
+using Plugin.LocalNotification;
 using QuanoVio.Services;
 using QuanoVio.Utilities;
 using Rg.Plugins.Popup.Services;
@@ -161,25 +163,53 @@ namespace QuanoVio.Host
     }
 
     /// <summary>
-    /// The phone's permission dialog, answered "Allow". Xamarin.Essentials has no permissions on
-    /// this platform, so its platform permission check and request are answered Granted here.
+    /// What the phone answers where Xamarin.Essentials has no platform here: the permission dialog,
+    /// answered "Allow"; the location, the last fix (gps), with location turned off before one; and
+    /// the apps that open a web address, which print it and fetch nothing.
     /// </summary>
-    static class PermissionDialog
+    static class PhoneEssentials
     {
         static bool patched;
 
-        public static void Allow()
+        /// <summary>The last location fix; null while there is none.</summary>
+        public static Xamarin.Essentials.Location Fix;
+
+        public static void Patch()
         {
             if (patched) return;
             patched = true;
             var harmony = new HarmonyLib.Harmony("QuanoVio.Host");
-            foreach (var name in new[] { "CheckStatusAsync", "RequestAsync" })
-                harmony.Patch(typeof(Xamarin.Essentials.Permissions.BasePlatformPermission).GetMethod(name), prefix: new HarmonyLib.HarmonyMethod(typeof(PermissionDialog).GetMethod(nameof(Granted), BindingFlags.Static | BindingFlags.NonPublic)));
+            void Prefix(Type type, string method, string prefix, params Type[] args) =>
+                harmony.Patch(HarmonyLib.AccessTools.Method(type, method, args.Length == 0 ? null : args), prefix: new HarmonyLib.HarmonyMethod(typeof(PhoneEssentials), prefix));
+            Prefix(typeof(Xamarin.Essentials.Permissions.BasePlatformPermission), "CheckStatusAsync", nameof(Granted));
+            Prefix(typeof(Xamarin.Essentials.Permissions.BasePlatformPermission), "RequestAsync", nameof(Granted));
+            Prefix(typeof(Xamarin.Essentials.Geolocation), "PlatformLocationAsync", nameof(Located));
+            Prefix(typeof(Xamarin.Essentials.Launcher), "PlatformCanOpenAsync", nameof(CanOpen), typeof(Uri));
+            Prefix(typeof(Xamarin.Essentials.Launcher), "PlatformOpenAsync", nameof(Open), typeof(Uri));
         }
 
         static bool Granted(ref Task<Xamarin.Essentials.PermissionStatus> __result)
         {
             __result = Task.FromResult(Xamarin.Essentials.PermissionStatus.Granted);
+            return false;
+        }
+
+        static bool Located(ref Task<Xamarin.Essentials.Location> __result)
+        {
+            __result = Fix == null ? Task.FromException<Xamarin.Essentials.Location>(new Xamarin.Essentials.FeatureNotEnabledException("Location is turned off.")) : Task.FromResult(Fix);
+            return false;
+        }
+
+        static bool CanOpen(Uri uri, ref Task<bool> __result)
+        {
+            __result = Task.FromResult(uri.Scheme == Uri.UriSchemeHttp || uri.Scheme == Uri.UriSchemeHttps);
+            return false;
+        }
+
+        static bool Open(Uri uri, ref Task __result)
+        {
+            Device.PlatformServices.OpenUriAction(uri);
+            __result = Task.CompletedTask;
             return false;
         }
     }
@@ -217,7 +247,9 @@ namespace QuanoVio.Host
             host.Loop.Start();
             host.Loop.Invoke(() =>
             {
-                PermissionDialog.Allow();
+                PhoneEssentials.Patch();
+                PhoneEssentials.Fix = null;
+                NotificationCenter.Current.Notified += host.Notify;
                 Device.PlatformServices = new PlatformServices(host);
                 Device.SetIdiom(TargetIdiom.Phone);
                 DependencyService.RegisterSingleton<ISystemResourcesProvider>(new SystemResources());
@@ -238,12 +270,16 @@ namespace QuanoVio.Host
             if (Ended) return;
             Ended = true;
             MessagingCenter.Unsubscribe<Page, AlertArguments>(this, Page.AlertSignalName);
+            NotificationCenter.Current.Notified -= Notify;
             Loop.Stop();
             Print("[app closed]");
             EndedEvent.Set();
         }
 
-        /// <summary>Runs one command: tap, type, menu, back, wait, gps or quit.</summary>
+        /// <summary>The phone's tray shows a notification: printed once, as the app shows it.</summary>
+        void Notify(NotificationRequest request) => Print("[notification] " + request.Title + " / " + request.Description);
+
+        /// <summary>Runs one command: tap, type, menu, back, pull, wait, gps, network or quit.</summary>
         public void Do(string command)
         {
             var parts = command.Trim().Split(' ', 2);
@@ -261,11 +297,20 @@ namespace QuanoVio.Host
                 {
                     case "tap": Tap(arg); break;
                     case "type": Type(arg); break;
-                    case "menu": Chain().OfType<MasterDetailPage>().First().IsPresented = true; break;
+                    case "menu":
+                        var md = Chain().OfType<MasterDetailPage>().FirstOrDefault();
+                        if (md == null) Print("[no menu here]");
+                        else md.IsPresented = true;
+                        break;
                     case "back": Back(); break;
+                    case "pull": Pull(); break;
                     case "gps":
                         var ll = arg.Split(' ').Select(x => double.Parse(x, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
-                        StaticVariables.CurrentPosition = new Xamarin.Essentials.Location(ll[0], ll[1]);
+                        StaticVariables.CurrentPosition = PhoneEssentials.Fix = new Xamarin.Essentials.Location(ll[0], ll[1]);
+                        break;
+                    case "network":
+                        if (arg == "on" || arg == "off") CrossConnectivity.Current.IsConnected = arg == "on";
+                        else Print("[network on or network off: " + arg + "]");
                         break;
                     default: Print("[unknown command: " + command + "]"); break;
                 }
@@ -312,6 +357,18 @@ namespace QuanoVio.Host
                     return;
                 }
             Print("[no field: " + arg + "]");
+        }
+
+        /// <summary>
+        /// Pulls down the shown list that refreshes on a pull, the topmost popup's first, else the
+        /// page's: the list starts refreshing and its RefreshCommand runs, as under a finger.
+        /// </summary>
+        void Pull()
+        {
+            var list = new Page[] { PopupNavigation.Instance.PopupStack.LastOrDefault(), Chain().Last() }.Where(p => p != null)
+                .SelectMany(Views).OfType<ListView>().FirstOrDefault(l => l.IsVisible && l.IsPullToRefreshEnabled);
+            if (list == null) Print("[nothing to pull]");
+            else list.BeginRefresh();
         }
 
         void Back()

@@ -1,6 +1,6 @@
 // Stand-in for the phone: starts App through PhoneHost and reads one command a line from standard
-// input (tap TEXT, type FIELD TEXT, menu, back, wait SECONDS, gps LAT LON, quit); the screen is
-// printed whenever it changes. End of input ends the host.
+// input (tap TEXT, type FIELD TEXT, menu, back, pull, wait SECONDS, gps LAT LON, network on|off,
+// quit); the screen is printed whenever it changes. End of input ends the host.
 using System;
 using System.Threading;
 

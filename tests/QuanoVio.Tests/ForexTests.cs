@@ -46,7 +46,7 @@ namespace QuanoVio.Tests
             // A pull reloads the list from the server and stops the spinner.
             OnMain(() => BindingClass.ForexRatesScreenVM.ForexItems = new List<ForexItem>());
             Assert.True(Until(() => !Host.Screen.Contains("US Dollar")));
-            OnMain(() => { Host.Find<ListView>("listView").BeginRefresh(); return 0; });
+            Do("pull");
             See(Row("USD", "US Dollar", "279.80"));
             Assert.True(Until(() => OnMain(() => !Host.Find<ListView>("listView").IsRefreshing && !BindingClass.ForexRatesScreenVM.IsRefreshing)));
         }

@@ -105,7 +105,7 @@ namespace QuanoVio.Tests
         /// <summary>Pulls the news list and waits until the refresh has finished.</summary>
         void Pull()
         {
-            OnMain(() => { Host.Find<ListView>("listView").BeginRefresh(); return 0; });
+            Do("pull");
             Assert.True(Until(() => !OnMain(() => Host.Find<ListView>("listView").IsRefreshing)));
         }
 

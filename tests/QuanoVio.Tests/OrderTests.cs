@@ -101,14 +101,14 @@ namespace QuanoVio.Tests
             Assert.Equal(Color.Red, StatusColour());
 
             Server(HttpMethod.Post, $"/backoffice/orders/{order.UID}/status?status=In%20Progress");
-            OnMain(() => { Host.Find<ListView>("listView").BeginRefresh(); return 0; });
+            Do("pull");
             See("In Progress");
             DontSee("Pending");
             Assert.Equal(Color.Orange, StatusColour());
             Assert.Equal("In Progress", OnMain(() => App.Database.GetOrdersListAsync().Result).Single().Status);
 
             Server(HttpMethod.Post, $"/backoffice/orders/{order.UID}/status?status=Completed");
-            OnMain(() => { Host.Find<ListView>("listView").BeginRefresh(); return 0; });
+            Do("pull");
             See("Completed");
             Assert.Equal(Color.Green, StatusColour());
         }
