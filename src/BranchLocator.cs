@@ -27,6 +27,7 @@ namespace QuanoVio
         Pin pinCurrent;
 
         bool timercheck = true;
+        bool timerRunning;
 
         readonly Location SelectedPosition = new Location();
 
@@ -50,6 +51,12 @@ namespace QuanoVio
         protected override void OnAppearing()
         {
             base.OnAppearing();
+            // Coming back to the page starts the timer again, unless the last one still runs.
+            timercheck = true;
+            if (!timerRunning)
+            {
+                StartTimmer();
+            }
             // All pages share the same view model instance, so its panel flags are reset here each
             // time the page shows.
             BindingContext = BindingClass.BranchLocatorPageVM;
@@ -130,68 +137,70 @@ namespace QuanoVio
         }
         /// <summary>
         /// Requests driving directions from the current position to the given point and draws them
-        /// as one blue line. Nothing is drawn when there is no connectivity, no known position, or
-        /// an empty routes, legs or steps list.
+        /// as one blue line. Nothing is drawn when there is no connectivity, no known position, an
+        /// empty routes, legs or steps list, or a failed request.
         /// </summary>
         private async void AddPolyLine(double lattitude, double longitude)
         {
-
-
-
-            if (MethodUtil.CheckConnectivity() && StaticVariables.CurrentPosition != null
-                && StaticVariables.CurrentPosition.Latitude != 0 && StaticVariables.CurrentPosition.Longitude != 0)
+            try
             {
-                Location position = StaticVariables.CurrentPosition;
-
-                // The destination is stored before the request, so the directions button opens
-                // this target even if no route comes back.
-                SelectedPosition.Latitude = lattitude;
-                SelectedPosition.Longitude = longitude;
-                var result = await RestService.For<IRefitData>(StaticVariables.DirectionsAPILink).GetDirectionJson(position.Latitude.ToString() + "," + position.Longitude.ToString(), lattitude.ToString() + "," + longitude.ToString(), "YOUR_GOOGLE_API_KEY");
-
-
-                if (result.StatusCode == System.Net.HttpStatusCode.OK)
+                if (MethodUtil.CheckConnectivity() && StaticVariables.CurrentPosition != null
+                    && StaticVariables.CurrentPosition.Latitude != 0 && StaticVariables.CurrentPosition.Longitude != 0)
                 {
-                    RootObjectDirections ob = JsonConvert.DeserializeObject<RootObjectDirections>(await result.Content.ReadAsStringAsync());
-                    var routes = ob.routes;
-                    if (routes.Count > 0)
-                    {
+                    Location position = StaticVariables.CurrentPosition;
 
-                        List<Leg> list = routes.FirstOrDefault().legs;
-                        if (list.Count > 0)
+                    // The destination is stored before the request, so the directions button opens
+                    // this target even if no route comes back.
+                    SelectedPosition.Latitude = lattitude;
+                    SelectedPosition.Longitude = longitude;
+                    var result = await RestService.For<IRefitData>(StaticVariables.DirectionsAPILink).GetDirectionJson(position.Latitude.ToString() + "," + position.Longitude.ToString(), lattitude.ToString() + "," + longitude.ToString(), "YOUR_GOOGLE_API_KEY");
+
+
+                    if (result.StatusCode == System.Net.HttpStatusCode.OK)
+                    {
+                        RootObjectDirections ob = JsonConvert.DeserializeObject<RootObjectDirections>(await result.Content.ReadAsStringAsync());
+                        var routes = ob.routes;
+                        if (routes.Count > 0)
                         {
 
-                            List<Step> steps = list.FirstOrDefault().steps;
-
-                            if (steps.Count > 0)
+                            List<Leg> list = routes.FirstOrDefault().legs;
+                            if (list.Count > 0)
                             {
-                                // Only one route line is kept on the map. The previous line is
-                                // removed before the new one is added.
-                                if (polyline1 != null)
-                                {
-                                    map.Polylines.Remove(polyline1);
-                                }
-                                polyline1 = new Polyline
-                                {
-                                    StrokeWidth = 7f,
-                                    StrokeColor = Color.Blue
-                                };
-                                // The line starts at the first step's start and then follows each
-                                // step's end point. This traces the first leg of the first route.
-                                polyline1.Positions.Add(new Position(steps[0].start_location.lat, steps[0].start_location.lng));
-                                foreach (var item in steps)
-                                {
-                                    polyline1.Positions.Add(new Position(item.end_location.lat, item.end_location.lng));
-                                }
-                                polyline1.Positions.Add(new Position(steps[steps.Count - 1].end_location.lat, steps[steps.Count - 1].end_location.lng));
-                                map.Polylines.Add(polyline1);
 
+                                List<Step> steps = list.FirstOrDefault().steps;
+
+                                if (steps.Count > 0)
+                                {
+                                    // Only one route line is kept on the map. The previous line is
+                                    // removed before the new one is added.
+                                    if (polyline1 != null)
+                                    {
+                                        map.Polylines.Remove(polyline1);
+                                    }
+                                    polyline1 = new Polyline
+                                    {
+                                        StrokeWidth = 7f,
+                                        StrokeColor = Color.Blue
+                                    };
+                                    // The line starts at the first step's start and then follows each
+                                    // step's end point. This traces the first leg of the first route.
+                                    polyline1.Positions.Add(new Position(steps[0].start_location.lat, steps[0].start_location.lng));
+                                    foreach (var item in steps)
+                                    {
+                                        polyline1.Positions.Add(new Position(item.end_location.lat, item.end_location.lng));
+                                    }
+                                    polyline1.Positions.Add(new Position(steps[steps.Count - 1].end_location.lat, steps[steps.Count - 1].end_location.lng));
+                                    map.Polylines.Add(polyline1);
+
+                                }
                             }
                         }
                     }
                 }
             }
-
+            catch (Exception ex)
+            {
+            }
         }
         /// <summary>
         /// Asks for location permission and reads a fix. It stores and pins the fix only when the
@@ -292,6 +301,7 @@ namespace QuanoVio
                 Anchor = new Point(0.5, 0.5),
                 Rotation = (float)BearingBetweenLocations(StaticVariables.CurrentPosition, StaticVariables.CurrentPosition)
             };
+            map.Pins.Add(pinCurrent);
         }
         /// <summary>
         /// Polls once a second for a branch picked elsewhere, such as in the branches popup. It
@@ -300,6 +310,7 @@ namespace QuanoVio
         /// </summary>
         void StartTimmer()
         {
+            timerRunning = true;
             Device.StartTimer(TimeSpan.FromSeconds(1), () =>
             {
                 if (StaticVariables.SelectedBranchItem != null && StaticVariables.SelectedBranchItem.ID != 0)
@@ -329,7 +340,7 @@ namespace QuanoVio
                     {
                     }
                 }
-                return timercheck; // True = Repeat again, False = Stop the timer
+                return timerRunning = timercheck; // True = Repeat again, False = Stop the timer
             });
         }
 
@@ -387,14 +398,16 @@ namespace QuanoVio
                             // branch index through IndexOf.
                             listDist1.Sort();
                             double item1 = listDist1[0];
-                            // IndexOf returns the first matching position. If two branches are
-                            // exactly the same distance away, both slots resolve to the same
-                            // branch.
+                            // IndexOf returns the first matching position, so each branch found
+                            // is marked -1, a distance none has, and two branches exactly the
+                            // same distance away fill two slots.
                             minInd = listDist.IndexOf(item1);
+                            listDist[minInd] = -1;
                             // Reading indexes 1 and 2 means this path expects at least three
                             // branches in BranchLocatorVMs.
                             item1 = listDist1[1];
                             minInd2 = listDist.IndexOf(item1);
+                            listDist[minInd2] = -1;
                             item1 = listDist1[2];
                             minInd3 = listDist.IndexOf(item1);
                             BindingClass.MinDistBranches.Add(BindingClass.BranchLocatorVMs[minInd]);
@@ -507,6 +520,7 @@ namespace QuanoVio
                 Anchor = new Point(0.5, 0.5),
                 Rotation = (float)BearingBetweenLocations(StaticVariables.CurrentPosition, StaticVariables.CurrentPosition)
             };
+            map.Pins.Add(pinCurrent);
             map.MoveToRegion(MapSpan.FromCenterAndRadius(new Position(StaticVariables.CurrentPosition.Latitude, StaticVariables.CurrentPosition.Longitude), Xamarin.Forms.GoogleMaps.Distance.FromMiles(0.5)), true);
         }
 

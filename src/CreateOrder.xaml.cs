@@ -331,11 +331,13 @@ namespace QuanoVio
             }
             catch (Exception ex)
             {
+                Acr.UserDialogs.UserDialogs.Instance.HideLoading();
+                await DisplayAlert("Alert!", "Something went wrong. Try again.", "Ok");
             }
             finally
             {
                 // The loading dialog is closed on every path, including validation alerts and
-                // swallowed exceptions.
+                // failures.
                 Acr.UserDialogs.UserDialogs.Instance.HideLoading();
             }
         }

@@ -91,9 +91,9 @@ namespace QuanoVio
                                         string result = JsonConvert.DeserializeObject<string>(jsonStringResult);
                                         if (result == "Success")
                                         {
-                                            // The loader is hidden before the alert so the dialog
+                                            // The loader is hidden before each alert so the dialog
                                             // is not covered. It is hidden again after the switch,
-                                            // which covers every other path.
+                                            // which covers the paths that only set the label.
                                             UserDialogs.Instance.HideLoading();
                                             await DisplayAlert("Profile Created!", "Your profile is created successfully.", "Ok");
                                             #region Save Data in Local SQLLite
@@ -117,15 +117,18 @@ namespace QuanoVio
                                         }
                                         else if (result == "Alraedy Exist")
                                         {
+                                            UserDialogs.Instance.HideLoading();
                                             await DisplayAlert("Alert!", "This phone number is already registered.", "Ok");
                                         }
                                         else
                                         {
+                                            UserDialogs.Instance.HideLoading();
                                             await DisplayAlert("Alert!", "There is some problem. Please contact the Administrator.", "Ok");
                                         }
                                     }
                                     else
                                     {
+                                        UserDialogs.Instance.HideLoading();
                                         await DisplayAlert("Alert!", "Service is under maintenance.", "Ok");
                                     }
                                     #endregion

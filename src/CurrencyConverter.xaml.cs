@@ -123,7 +123,7 @@ namespace QuanoVio {
                     MethodUtil.ConvertCurrencies();
                 }
                 else {
-                    if (BindingClass.currenciesModel.CurrencyLeft != "" || BindingClass.currenciesModel.CurrencyLeft != "0") {
+                    if (BindingClass.currenciesModel.CurrencyLeft != "" && BindingClass.currenciesModel.CurrencyLeft != "0") {
                         // This drops the last character, so "12.5" becomes "12.". A single
                         // remaining character falls back to "0" rather than leaving the field
                         // blank.

@@ -186,8 +186,8 @@ namespace QuanoVio
 
         /// <summary>
         /// The two platform branches validate differently. iOS checks only that both names are
-        /// non-empty. Android also requires a non-empty CNIC of exactly 13 digits and at least one
-        /// CNIC image before any network call.
+        /// non-empty. Android also requires a non-empty CNIC of exactly 13 digits and both CNIC
+        /// images before any network call.
         /// </summary>
         private async void Button_Clicked(object sender, EventArgs e)
         {
@@ -291,7 +291,7 @@ namespace QuanoVio
                                 // partly typed CNIC fails here with the generic message.
                                 if (cnic.Length == 13)
                                 {
-                                    if (BindingClass.EditProfileVM.FImage != null || BindingClass.EditProfileVM.BImage != null)
+                                    if (BindingClass.EditProfileVM.FImage != null && BindingClass.EditProfileVM.BImage != null)
                                     {
                                         if (MethodUtil.CheckConnectivity())
                                         {
@@ -362,9 +362,10 @@ namespace QuanoVio
 
             }catch(Exception ex)
             {
-                // Any exception thrown during save only closes the loading dialog. Nothing is sent
-                // to the local database, and the page stays open.
+                // Any exception thrown during save closes the loading dialog and says so. Nothing
+                // is sent to the local database, and the page stays open.
                 UserDialogs.Instance.HideLoading();
+                lblErrorCode.Text = "Something went wrong. Try again.";
             }
         }
     }

@@ -60,6 +60,7 @@ namespace QuanoVio
         }
 
         bool scndTimer = true;
+        bool timerRunning;
 
         /// <summary>
         /// OnAppearing runs each time this page shows again, so the load steps sit behind a guard
@@ -72,10 +73,13 @@ namespace QuanoVio
             //Start Local GetData() and other Methods which needs to be run only ONCE during the appliction lifetime 
             await GetData();
 
-            // The flag must be set back to true before a new timer starts. A timer from an earlier
-            // appearance that has not ticked yet will also see true and keep running.
+            // The flag is set back to true, so a timer from an earlier appearance that has not
+            // ticked yet keeps running, and a new one starts only when none runs.
             scndTimer = true;
-            StartTimmer();
+            if (!timerRunning)
+            {
+                StartTimmer();
+            }
         }
 
         protected override void OnDisappearing()
@@ -143,10 +147,14 @@ namespace QuanoVio
 
         protected override bool OnBackButtonPressed()
         {
-            // This returns true at once, so the system back action is always consumed. Closing the
-            // menu, or asking to exit on the root detail page, is done afterwards on the main
-            // thread.
-            base.OnBackButtonPressed();
+            // With the menu closed, the base call pops a page pushed in Detail, and that press ends
+            // there. Otherwise this returns true at once, so the system back action is always
+            // consumed. Closing the menu, or asking to exit on the root detail page, is done
+            // afterwards on the main thread.
+            if (!IsPresented && base.OnBackButtonPressed())
+            {
+                return true;
+            }
             Device.BeginInvokeOnMainThread(async () =>
             {
                 if (IsPresented)
@@ -175,39 +183,45 @@ namespace QuanoVio
 
         /// <summary>
         /// Only the first stored user is checked. The server is asked only while that user is
-        /// inactive and the server can be reached within 5000 ms. Otherwise the stored record is
-        /// left as it is.
+        /// inactive and the server can be reached within 5000 ms. Otherwise, or when the request
+        /// fails, the stored record is left as it is and the later load steps still run.
         /// </summary>
         private async Task GetRegisteredUserData()
         {
-            List<RegisterUser> registerUser = await App.Database.GetRegisterUser();
-            if (registerUser.Count > 0)
+            try
             {
-                var user = registerUser.FirstOrDefault();
-                if (!user.IsActive)
+                List<RegisterUser> registerUser = await App.Database.GetRegisterUser();
+                if (registerUser.Count > 0)
                 {
-                    if (MethodUtil.CheckConnectivity())
+                    var user = registerUser.FirstOrDefault();
+                    if (!user.IsActive)
                     {
-                        if (await CrossConnectivity.Current.IsRemoteReachable(StaticVariables.ServerAddress, StaticVariables.port, 5000))
+                        if (MethodUtil.CheckConnectivity())
                         {
-                            var data = await RestService.For<IRefitData>(StaticVariables.APILinkXPRT).GetRegisterUserByPhoneAndCNIC(user.PhoneNumber, user.CNIC);
-                            if (data.StatusCode == HttpStatusCode.OK)
+                            if (await CrossConnectivity.Current.IsRemoteReachable(StaticVariables.ServerAddress, StaticVariables.port, 5000))
                             {
-                                var actualData = await data.Content.ReadAsStringAsync();
-                                // The response body is a JSON string that itself holds the user
-                                // JSON, so it is deserialized twice.
-                                var actualData2 = JsonConvert.DeserializeObject<string>(actualData);
-                                var actualData3 = JsonConvert.DeserializeObject<RegisterUser>(actualData2);
+                                var data = await RestService.For<IRefitData>(StaticVariables.APILinkXPRT).GetRegisterUserByPhoneAndCNIC(user.PhoneNumber, user.CNIC);
+                                if (data.StatusCode == HttpStatusCode.OK)
+                                {
+                                    var actualData = await data.Content.ReadAsStringAsync();
+                                    // The response body is a JSON string that itself holds the user
+                                    // JSON, so it is deserialized twice.
+                                    var actualData2 = JsonConvert.DeserializeObject<string>(actualData);
+                                    var actualData3 = JsonConvert.DeserializeObject<RegisterUser>(actualData2);
 
-                                // Only IsActive is copied from the server. The other locally
-                                // stored fields are kept.
-                                user.IsActive = actualData3.IsActive;
+                                    // Only IsActive is copied from the server. The other locally
+                                    // stored fields are kept.
+                                    user.IsActive = actualData3.IsActive;
 
-                                await App.Database.SaveRegisterUserAsync(user);
+                                    await App.Database.SaveRegisterUserAsync(user);
+                                }
                             }
                         }
                     }
                 }
+            }
+            catch (Exception)
+            {
             }
         }
 
@@ -218,6 +232,7 @@ namespace QuanoVio
         /// </summary>
         private void StartTimmer()
         {
+            timerRunning = true;
             Device.StartTimer(new TimeSpan(0, 0, 1), () =>
             {
                 if (StaticVariables.TimmerValue != 0)
@@ -233,7 +248,7 @@ namespace QuanoVio
                     });
                 }
                 // A false value from OnDisappearing makes this the last tick.
-                return scndTimer;
+                return timerRunning = scndTimer;
             });
         }
 

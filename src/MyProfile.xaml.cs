@@ -10,6 +10,7 @@ using System;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
+using System.Threading.Tasks;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -19,11 +20,18 @@ namespace QuanoVio
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class MyProfile : Xamarin.Forms.ContentPage
     {
-        protected override void OnAppearing()
+        protected override async void OnAppearing()
         {
             base.OnAppearing();
             UserDialogs.Instance.ShowLoading();
-            GetRegisteredUser();
+            // A failed server check leaves the stored user as it is.
+            try
+            {
+                await GetRegisteredUser();
+            }
+            catch (Exception)
+            {
+            }
             BindingContext = BindingClass.MyProfileVM;
             UserDialogs.Instance.HideLoading();
         }
@@ -46,7 +54,7 @@ namespace QuanoVio
         /// Fills the shared profile view model from the first locally stored user. With no stored
         /// user, the view model keeps its earlier values.
         /// </summary>
-        private async void GetRegisteredUser()
+        private async Task GetRegisteredUser()
         {
             var result = await App.Database.GetRegisterUser();
             if (result.Count > 0)

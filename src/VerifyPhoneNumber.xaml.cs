@@ -245,6 +245,7 @@ namespace QuanoVio
             }
             catch (Exception)
             {
+                UserDialogs.Instance.HideLoading();
                 txtErrorCode.Text = "Something went wrong. Try again.";
             }
         }

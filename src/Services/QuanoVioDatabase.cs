@@ -66,7 +66,7 @@ namespace QuanoVio.Services
         {
             // last_insert_rowid() is per connection, not per table, so this returns the rowid of
             // whatever was inserted last on this connection, whichever table it went into.
-            return database.FindWithQueryAsync<int>("SELECT last_insert_rowid() FROM [NewsAndPromotionsDBModal]");
+            return database.ExecuteScalarAsync<int>("SELECT last_insert_rowid() FROM [NewsAndPromotionsDBModal]");
         }
         #endregion
 
@@ -252,12 +252,11 @@ namespace QuanoVio.Services
             return newslistVM;
         }
 
-        public Task<List<int>> DeleteNewsAndPromotionsAsync(string refNumber)
+        public async Task<List<int>> DeleteNewsAndPromotionsAsync(string refNumber)
         {
-            // This delete is not awaited, so it may still be running when the returned task
-            // completes, and its failure is not seen by the caller.
-            database.QueryAsync<int>("DELETE FROM [NewsAndPromotionsMediaModal] WHERE [refNumber] = ?", refNumber);
-            return database.QueryAsync<int>("DELETE FROM [NewsAndPromotionsDBModal] WHERE [refNumber] = ?", refNumber);
+            // The media go first, and the news row only once they are gone.
+            await database.QueryAsync<int>("DELETE FROM [NewsAndPromotionsMediaModal] WHERE [refNumber] = ?", refNumber);
+            return await database.QueryAsync<int>("DELETE FROM [NewsAndPromotionsDBModal] WHERE [refNumber] = ?", refNumber);
         }
 
         /// <summary>

@@ -92,8 +92,8 @@ namespace QuanoVio.Utilities
                             var locations = JsonConvert.DeserializeObject<List<BranchLocatorVM>>(JSONString);
 
                             // The old rows are deleted before the new ones are saved. If the save
-                            // then fails, the table stays empty, and the catch below hides the
-                            // error.
+                            // then fails, the table stays empty, and the catch below falls back to
+                            // it.
                             await App.Database.DeleteAllBranchLocatorsVM();
                             await App.Database.BulkSaveBranchLocations(locations);
 
@@ -112,6 +112,8 @@ namespace QuanoVio.Utilities
             }
             catch (Exception)
             {
+                // A malformed answer falls back to the cached branches, as a non-OK one does.
+                BindingClass.BranchLocatorVMs = await App.Database.GetBranchLocatorVMsAsync();
             }
         }
 
@@ -217,13 +219,12 @@ namespace QuanoVio.Utilities
                     var selectedCurrency = BindingClass.CreateOrderVM.TitleCurrency;
                     if (BindingClass.CreateOrderVM.SelectedProduct == "FC Selling")
                     {
-                        // FirstOrDefault returns null when TitleCurrency has no rate, and reading
-                        // value.Low would then throw. The Buying branch below has the same
-                        // dependency.
+                        // FirstOrDefault returns null when TitleCurrency has no rate, and the
+                        // amount is then shown as "0". The Buying branch below does the same.
                         var value = StaticVariables.LstRates.Where(x => x.Currency_code == selectedCurrency).ToList().FirstOrDefault();
                         // FC Selling multiplies by Low and FC Buying by High, so the "get" and
                         // "pay" amounts use opposite sides of the spread.
-                        double calculatedValue = Convert.ToDouble(value.Low) * Convert.ToDouble(BindingClass.CreateOrderVM.Amount);
+                        double calculatedValue = Convert.ToDouble(value?.Low) * Convert.ToDouble(BindingClass.CreateOrderVM.Amount);
                         var newCalculated = calculatedValue.ToString("#.#");
                         if (newCalculated == "")
                         {
@@ -234,7 +235,7 @@ namespace QuanoVio.Utilities
                     else if (BindingClass.CreateOrderVM.SelectedProduct == "FC Buying")
                     {
                         var value = StaticVariables.LstRates.Where(x => x.Currency_code == selectedCurrency).ToList().FirstOrDefault();
-                        double calculatedValue = Convert.ToDouble(value.High) * Convert.ToDouble(BindingClass.CreateOrderVM.Amount);
+                        double calculatedValue = Convert.ToDouble(value?.High) * Convert.ToDouble(BindingClass.CreateOrderVM.Amount);
                         var newCalculated = calculatedValue.ToString("#.#");
                         if (newCalculated == "")
                         {
@@ -748,8 +749,12 @@ namespace QuanoVio.Utilities
                                 StaticVariables.LstRates = rates;
                                 // LstRates and rates are the same list, so PKR at 1/1 is added to
                                 // both. That gives ConvertCurrencies a base currency, and PKR is
-                                // also saved to the database and listed below.
-                                StaticVariables.LstRates.Add(new Rate { Currency_code = "PKR", Currency_name = "Pakistani Rupee", High = "1", Low = "1" });
+                                // also saved to the database and listed below. Stored rates reused
+                                // above hold PKR already.
+                                if (!rates.Any(x => x.Currency_code == "PKR"))
+                                {
+                                    StaticVariables.LstRates.Add(new Rate { Currency_code = "PKR", Currency_name = "Pakistani Rupee", High = "1", Low = "1" });
+                                }
 
                                 var dbModal = new List<ForexRatesDBModal>();
                                 foreach (var rate in rates)
@@ -1214,8 +1219,8 @@ namespace QuanoVio.Utilities
                     }
 
                     string orderType;
-                    // Any product other than the two FC types is labelled Telegraphic Transfer,
-                    // including Demand Draft orders.
+                    // Any product other than the two FC types and Demand Draft is labelled
+                    // Telegraphic Transfer.
                     if(item.ProductOrdered == "FC Buying")
                     {
                         orderType = "FC Buying";
@@ -1223,6 +1228,10 @@ namespace QuanoVio.Utilities
                     else if(item.ProductOrdered == "FC Selling")
                     {
                         orderType = "FC Selling";
+                    }
+                    else if(item.ProductOrdered == "Demand Draft")
+                    {
+                        orderType = "Demand Draft";
                     }
                     else
                     {

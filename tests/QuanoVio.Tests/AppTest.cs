@@ -60,15 +60,21 @@ namespace QuanoVio.Tests
     /// <summary>
     /// Each test starts from nothing: no database file, the statics as the app first sets them,
     /// the network on, no popups or notifications, and the settings pointed at the test server.
-    /// The app then runs through the host as a person uses it.
+    /// The app then runs through the host as a person uses it, and a test fails where the app
+    /// crashed (an exception that reached the host's main loop).
     /// </summary>
     [Collection("app")]
     public abstract class AppTest : IDisposable
     {
         protected PhoneHost Host;
+        readonly StringWriter errors = new StringWriter();
+
+        /// <summary>An address of the server's machine where nothing answers: a request that fails.</summary>
+        protected static readonly string Nowhere = "http://" + ServerFixture.Ip + ":5081";
 
         protected AppTest()
         {
+            Console.SetError(errors);
             SQLiteAsyncConnection.ResetPool();
             File.Delete(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "QuanoVioDb.db3"));
             CrossConnectivity.Current.IsConnected = true;
@@ -157,6 +163,7 @@ namespace QuanoVio.Tests
         public void Dispose()
         {
             Host?.End();
+            Assert.DoesNotContain("Unhandled", errors.ToString());
         }
     }
 }

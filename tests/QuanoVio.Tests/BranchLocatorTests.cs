@@ -41,6 +41,7 @@ namespace QuanoVio.Tests
             See("Nearby: Peshawar Saddar Branch");
             See("[arrowDirection.png]");
             See("(route 33.6,73.04 -> 33.5973,73.0479");
+            See("(pin Current Position)");
             Assert.Equal(1, Routes());
             Assert.Equal((33.60, 73.04), (Region().Center.Latitude, Region().Center.Longitude));
 
@@ -58,6 +59,13 @@ namespace QuanoVio.Tests
             See("Nearby: Rawalpindi Saddar Branch");
             See("(route 34,71.6 -> 34.0011,71.543");
             Assert.Equal(1, Routes());
+
+            // A directions request that fails draws nothing, and the route shown stays.
+            StaticVariables.DirectionsAPILink = Nowhere + "/maps/api/directions";
+            Do("tap Nearby: Rawalpindi Saddar Branch");
+            Do("wait 1");
+            See("(route 34,71.6 -> 34.0011,71.543");
+            Assert.Equal(1, Routes());
         }
 
         [Fact]
@@ -67,6 +75,15 @@ namespace QuanoVio.Tests
             Do("tap Lahore Gulberg Branch");
             See("042-35761830");
             See("68-E/1, Main Boulevard, Gulberg III, Lahore");
+
+            // Away to another screen and back: the same page still follows a choice.
+            Do("menu");
+            Do("tap My Profile");
+            See("[dialog] Registration Required!");
+            Do("tap Create/Login Account");
+            See("+92");
+            Do("back");
+            See("(pin Lahore Gulberg Branch)");
 
             foreach (var (name, phone, lat, lon) in new[] { ("Peshawar Saddar Branch", "091-5274316", 34.0011, 71.5430), ("Karachi Clifton Branch", "021-35862214", 24.8138, 67.0300) })
             {

@@ -26,6 +26,13 @@ namespace QuanoVio.Tests
             See("05 Dec 2026");
             See("Send tuition fees abroad by Telegraphic Transfer");
             Assert.Equal(2, Host.Screen.Split("(picture)").Length - 1);
+            // Back goes from the item to the list and asks nothing.
+            Do("back");
+            See("Extended Saturday Hours");
+            Do("wait 1");
+            DontSee("[dialog]");
+            Do("tap Zero Charges on Educational Transfers");
+            See("05 Dec 2026");
             Do("tap Delete");
             See("Extended Saturday Hours");
             Assert.True(Until(() => !Host.Screen.Contains("Zero Charges")), Host.Screen);

@@ -69,6 +69,12 @@ namespace QuanoVio.Tests
             See("Karachi Main Branch( 1.08 Km. )");
             Do("tap Karachi Clifton Branch");
             Do("type Comments if any (Optional) please call");
+            var link = StaticVariables.APILinkXPRT;
+            StaticVariables.APILinkXPRT = Nowhere;
+            Do("tap Submit");
+            See("[dialog] Alert! / Something went wrong. Try again.");
+            Do("tap Ok");
+            StaticVariables.APILinkXPRT = link;
             Do("tap Submit");
             See("[dialog] Success! / Your order is placed. You will be contacted soon.");
             Do("tap Ok");
@@ -141,6 +147,7 @@ namespace QuanoVio.Tests
             }
             Assert.Equal("559.6", Convert("FC Selling", "USD", "2"));
             Assert.Equal("563", Convert("FC Buying", "USD", "2"));
+            Assert.Equal("0", Convert("FC Selling", "CHF", "2"));
             Assert.Equal("2840", Convert("Telegraphic Transfer", "USD", "10"));
             Assert.Equal("2850", Convert("Telegraphic Transfer", "USD", "10", "Personal"));
             Assert.Equal("2845", Convert("Demand Draft", "USD", "10"));
@@ -169,7 +176,7 @@ namespace QuanoVio.Tests
             var rows = MethodUtil.AssignUsersOrderDataToVM(new[] { ("Pending", "FC Selling"), ("In Progress", "FC Buying"), ("Completed", "Telegraphic Transfer"), ("Cancelled", "Demand Draft") }
                 .Select((x, i) => new OrderUserVM { UID = 40 + i, Status = x.Item1, ProductOrdered = x.Item2, Amount = 12.5, Amount_get_pay = 3497.5, Currency = "USD", preferredBranch = "Multan Cantt Branch", comments = "c", CreatedDateTime = at }).ToList());
             Assert.Equal(new[] { "Red", "Orange", "Green", "Black" }, rows.Select(x => x.OrderBackground));
-            Assert.Equal(new[] { "FC Selling", "FC Buying", "Telegraphic Transfer", "Telegraphic Transfer" }, rows.Select(x => x.OrderType));
+            Assert.Equal(new[] { "FC Selling", "FC Buying", "Telegraphic Transfer", "Demand Draft" }, rows.Select(x => x.OrderType));
             Assert.Equal(new[] { "40", "41", "42", "43" }, rows.Select(x => x.OrderNo));
             Assert.All(rows, x => Assert.Equal(("12.5", "3497.5", "USD", "Multan Cantt Branch", "c", "March 05 2026", "02:07 PM"),
                 (x.Amount, x.Amount_get_pay, x.Currency, x.PreferredBranch, x.Comments, x.Date, x.Time)));

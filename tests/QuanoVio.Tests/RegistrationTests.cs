@@ -154,6 +154,11 @@ namespace QuanoVio.Tests
             Tap("PROCEED", "txtErrorCode", "OTP required.");
             Do("type Enter OTP here 123");
             Tap("PROCEED", "txtErrorCode", "Invalid length");
+            var link = StaticVariables.APILinkXPRT;
+            StaticVariables.APILinkXPRT = Nowhere;
+            Tap("Resend Code", "txtErrorCode", "Something went wrong. Try again.");
+            DontSee("[loading]");
+            StaticVariables.APILinkXPRT = link;
             var first = Code("923005550005");
             Do("tap Resend Code");
             Assert.True(Until(() => Code("923005550005") != first));
@@ -221,6 +226,21 @@ namespace QuanoVio.Tests
             See("== My Profile ==");
             Assert.True(Until(() => !ServerUser(phone).IsActive));
             Assert.NotEqual(new byte[] { 1, 2 }, ServerUser(phone).CnicFrontImage);
+        }
+
+        [Fact]
+        public void AStoredUserTheServerDoesNotHoldLetsTheStartLoadOnAndOpensItsProfile()
+        {
+            App.Database.SaveRegisterUserAsync(new RegisterUser { FirstName = "Sara", LastName = "Ahmed", PhoneNumber = "923007070007", CNIC = "4210112345673" }).Wait();
+            Start();
+            Do("menu");
+            Do("tap Contact us");
+            See("Head Office");
+            Do("menu");
+            Do("tap My Profile");
+            See("Sara Ahmed");
+            DontSee("[loading]");
+            Assert.False(Stored().IsActive);
         }
 
         /// <summary>The server holds this registration already, as a number registered before.</summary>

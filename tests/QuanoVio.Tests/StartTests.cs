@@ -1,11 +1,18 @@
+using System;
 using System.Linq;
+using System.Net;
+using System.Text;
+using System.Threading.Tasks;
 using Plugin.Connectivity;
+using QuanoVio.Utilities;
 using Xunit;
 
 namespace QuanoVio.Tests
 {
     public class StartTests : AppTest
     {
+        const string NoPrices = "{\"RootObject\":{\"Code\":200,\"Data\":{\"Date_time\":\"14-Dec-2026 09:00 AM\",\"Rates\":[{\"Currency_code\":\"USD\",\"Currency_name\":\"US Dollar\",\"High\":\"0\",\"Low\":\"0\"}]}}}";
+
         [Fact]
         public void StartShowsTheDefaultCurrenciesWithTheirBuyingRatesAndStoresTheFirstLoad()
         {
@@ -20,6 +27,26 @@ namespace QuanoVio.Tests
             OnMain(() => QuanoVio.Utilities.StaticVariables.TimmerValue = 2);
             See("00:00");
             See("00:59");
+            // A feed with no real prices (USD at 0) brings back the stored rates, PKR among them once.
+            var feed = new HttpListener { Prefixes = { "http://" + ServerFixture.Ip + ":5082/" } };
+            feed.Start();
+            Task.Run(() =>
+            {
+                while (feed.IsListening)
+                    try
+                    {
+                        var context = feed.GetContext();
+                        context.Response.OutputStream.Write(Encoding.UTF8.GetBytes(NoPrices));
+                        context.Response.Close();
+                    }
+                    catch (Exception) { }
+            });
+            OnMain(() => { StaticVariables.APILink = "http://" + ServerFixture.Ip + ":5082"; return StaticVariables.TimmerValue = 2; });
+            See("00:00");
+            See("00:59");
+            feed.Stop();
+            See("279.80");
+            Assert.Single(App.Database.GetForexRatesDBModalsAsync().Result, x => x.currency_code == "PKR");
             Assert.True(Until(() => App.Database.GetDDTTratesTable().Result.Count > 0));
             Assert.NotEmpty(App.Database.GetBranchLocatorVMsAsync().Result);
             Assert.NotEmpty(App.Database.GetContactUsAsync().Result);
