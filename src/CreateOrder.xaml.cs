@@ -224,9 +224,9 @@ namespace QuanoVio
                                                 // null.
                                                 charges = null;
                                             }
-                                            // objUsers.Count > 0 was checked above, so ccud is
-                                            // never null here.
-                                            var ccud = objUsers.FirstOrDefault();
+                                            // objUsers.Count > 0 was checked above, so
+                                            // registeredUser is never null here.
+                                            var registeredUser = objUsers.FirstOrDefault();
                                             OrderUserVM order = new OrderUserVM
                                             {
                                                 Amount = Convert.ToDouble(BindingClass.CreateOrderVM.Amount),
@@ -239,9 +239,9 @@ namespace QuanoVio
                                                 Currency = BindingClass.CreateOrderVM.TitleCurrency,
                                                 preferredBranch = BindingClass.CreateOrderVM.SelectedBranch,
                                                 ProductOrdered = BindingClass.CreateOrderVM.SelectedProduct,
-                                                Client_Name = ccud.FirstName + " " + ccud.LastName,
-                                                CNIC = ccud.CNIC,
-                                                phoneNumber = ccud.PhoneNumber
+                                                Client_Name = registeredUser.FirstName + " " + registeredUser.LastName,
+                                                CNIC = registeredUser.CNIC,
+                                                phoneNumber = registeredUser.PhoneNumber
 
                                             };
                                             var ordx = JsonConvert.SerializeObject(order);

@@ -28,12 +28,12 @@ namespace QuanoVio
             try
             {
                 UserDialogs.Instance.ShowLoading();
-                string txt = "92";
-                txt = txt + txtPhoneNumber.Text;
+                string phoneNumber = "92";
+                phoneNumber = phoneNumber + txtPhoneNumber.Text;
                 // The entry caps input at 10 digits, so the length is 12 only when all ten are
                 // typed. For example, "3001234567" becomes "923001234567". An empty entry gives
                 // just "92" and fails this check.
-                if (txt.Length == 12)
+                if (phoneNumber.Length == 12)
                 {
                         if (MethodUtil.CheckConnectivity())
                         {
@@ -41,8 +41,8 @@ namespace QuanoVio
                             // connection.
                             if (await CrossConnectivity.Current.IsRemoteReachable(StaticVariables.ServerAddress, StaticVariables.port, 5000))
                             {
-                                var m = RestService.For<IRefitData>(StaticVariables.APILinkXPRT);
-                                var result = await m.PostPhoneVerification(txt);
+                                var client = RestService.For<IRefitData>(StaticVariables.APILinkXPRT);
+                                var result = await client.PostPhoneVerification(phoneNumber);
                                 if (result.StatusCode == HttpStatusCode.OK)
                                 {
                                     // The body is a JSON string literal, so it is deserialized to
@@ -53,7 +53,7 @@ namespace QuanoVio
                                         // The loading dialog is hidden before the verification
                                         // screen is pushed.
                                         UserDialogs.Instance.HideLoading();
-                                        await Navigation.PushAsync(new VerifyPhoneNumber(txt));
+                                        await Navigation.PushAsync(new VerifyPhoneNumber(phoneNumber));
                                     }
                                     else
                                     {

@@ -55,13 +55,13 @@ namespace QuanoVio {
                 // Capture the left side first, since the next three lines overwrite it. Only the
                 // currency identity swaps, and the typed amount stays on the left, so the result
                 // is converted again.
-                var imgsRCETemp = BindingClass.currenciesModel.IconSourceLeft;
+                var iconSourceTemp = BindingClass.currenciesModel.IconSourceLeft;
                 var titleTemp = BindingClass.currenciesModel.TitleLeft;
                 var nameTemp = BindingClass.currenciesModel.NameLeft;
                 BindingClass.currenciesModel.IconSourceLeft = BindingClass.currenciesModel.IconSourceRight;
                 BindingClass.currenciesModel.TitleLeft = BindingClass.currenciesModel.TitleRight;
                 BindingClass.currenciesModel.NameLeft = BindingClass.currenciesModel.NameRight;
-                BindingClass.currenciesModel.IconSourceRight = imgsRCETemp;
+                BindingClass.currenciesModel.IconSourceRight = iconSourceTemp;
                 BindingClass.currenciesModel.TitleRight = titleTemp;
                 BindingClass.currenciesModel.NameRight = nameTemp;
                 MethodUtil.ConvertCurrencies();

@@ -92,10 +92,10 @@ namespace QuanoVio
                     var cropResult = await Xamarians.CropImage.CropImageService.Instance.CropImage(file.Path);
                     imgUserProfile.Source = ImageSource.FromFile(cropResult.FilePath);
                     byte[] imgBytes = System.IO.File.ReadAllBytes(cropResult.FilePath);
-                    byte[] arry2 = DependencyService.Get<QuanoVio.Services.IImageResizer>().ResizeImage(imgBytes);
+                    byte[] resizedImage = DependencyService.Get<QuanoVio.Services.IImageResizer>().ResizeImage(imgBytes);
                     // No changed flag is set for the profile photo, so replacing it never triggers
                     // re-approval.
-                    BindingClass.EditProfileVM.PImage = arry2;
+                    BindingClass.EditProfileVM.PImage = resizedImage;
                 }
             }
             catch (Exception ex)
@@ -133,8 +133,8 @@ namespace QuanoVio
                     var cropResult = await Xamarians.CropImage.CropImageService.Instance.CropImage(file.Path);
                     imgFront.Source = ImageSource.FromFile(cropResult.FilePath);
                     byte[] imgBytes = System.IO.File.ReadAllBytes(cropResult.FilePath);
-                    byte[] arry2 = DependencyService.Get<QuanoVio.Services.IImageResizer>().ResizeImage(imgBytes);
-                    BindingClass.EditProfileVM.FImage = arry2;
+                    byte[] resizedImage = DependencyService.Get<QuanoVio.Services.IImageResizer>().ResizeImage(imgBytes);
+                    BindingClass.EditProfileVM.FImage = resizedImage;
                     BindingClass.EditProfileVM.FImageChanged = true;
                 }
             }
@@ -173,8 +173,8 @@ namespace QuanoVio
                     var cropResult = await Xamarians.CropImage.CropImageService.Instance.CropImage(file.Path);
                     imgBack.Source = ImageSource.FromFile(cropResult.FilePath);
                     byte[] imgBytes = System.IO.File.ReadAllBytes(cropResult.FilePath);
-                    byte[] arry2 = DependencyService.Get<QuanoVio.Services.IImageResizer>().ResizeImage(imgBytes);
-                    BindingClass.EditProfileVM.BImage = arry2;
+                    byte[] resizedImage = DependencyService.Get<QuanoVio.Services.IImageResizer>().ResizeImage(imgBytes);
+                    BindingClass.EditProfileVM.BImage = resizedImage;
                     BindingClass.EditProfileVM.BImageChanged = true;
                 }
             }

@@ -203,15 +203,15 @@ namespace QuanoVio
                                 var data = await RestService.For<IRefitData>(StaticVariables.APILinkXPRT).GetRegisterUserByPhoneAndCNIC(user.PhoneNumber, user.CNIC);
                                 if (data.StatusCode == HttpStatusCode.OK)
                                 {
-                                    var actualData = await data.Content.ReadAsStringAsync();
+                                    var json = await data.Content.ReadAsStringAsync();
                                     // The response body is a JSON string that itself holds the user
                                     // JSON, so it is deserialized twice.
-                                    var actualData2 = JsonConvert.DeserializeObject<string>(actualData);
-                                    var actualData3 = JsonConvert.DeserializeObject<RegisterUser>(actualData2);
+                                    var JSONString = JsonConvert.DeserializeObject<string>(json);
+                                    var serverUser = JsonConvert.DeserializeObject<RegisterUser>(JSONString);
 
                                     // Only IsActive is copied from the server. The other locally
                                     // stored fields are kept.
-                                    user.IsActive = actualData3.IsActive;
+                                    user.IsActive = serverUser.IsActive;
 
                                     await App.Database.SaveRegisterUserAsync(user);
                                 }

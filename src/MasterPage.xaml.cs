@@ -11,7 +11,7 @@ namespace QuanoVio
     {
         /// <summary>
         /// Menu order follows the order of the Add calls below. A List&lt;T&gt; raises no change
-        /// notifications, so items added after line 169 would not show up.
+        /// notifications, so items added after ItemsSource is set would not show up.
         /// </summary>
         public List<MasterPageItem> masterPageItems = new List<MasterPageItem>();
 

@@ -88,9 +88,9 @@ namespace QuanoVio
         }
         private void AddForexRatesDisclaimertext()
         {
-            string str2 = "<html><head><meta name='viewport' content='width=device-width,initial-scale=1,maximum-scale=1'></head><body style='text-align:justify;background-color: #FEE63E;font-family: sans-serif;'>" + "<label style='font-size: 12px;'>Disclaimer:</label>" + string.Format("<p style='margin: 0px;font-size: 10px;'>{0}</p>", "The exchange rates shown are indicative only. Exchange rates can fluctuate through the day. We recommend that you contact our nearest branch for the prevailing rates.") + "</body></html>";
-            var htmwweb = new HtmlWebViewSource { Html = str2 };
-            BindingClass.ForexRatesScreenVM.Disclaimertext = htmwweb;
+            string HTMLData = "<html><head><meta name='viewport' content='width=device-width,initial-scale=1,maximum-scale=1'></head><body style='text-align:justify;background-color: #FEE63E;font-family: sans-serif;'>" + "<label style='font-size: 12px;'>Disclaimer:</label>" + string.Format("<p style='margin: 0px;font-size: 10px;'>{0}</p>", "The exchange rates shown are indicative only. Exchange rates can fluctuate through the day. We recommend that you contact our nearest branch for the prevailing rates.") + "</body></html>";
+            var HtmlSource = new HtmlWebViewSource { Html = HTMLData };
+            BindingClass.ForexRatesScreenVM.Disclaimertext = HtmlSource;
         }
         private async Task AddSelectedForexRates()
         {

@@ -86,9 +86,9 @@ namespace QuanoVio
                                     // The body is a JSON-encoded string, so it is deserialized to
                                     // strip the quotes; comparing the raw text with "Success"
                                     // would not match.
-                                    var i_response = JsonConvert.DeserializeObject<string>(await response.Content.ReadAsStringAsync());
+                                    var result = JsonConvert.DeserializeObject<string>(await response.Content.ReadAsStringAsync());
 
-                                    if (i_response == "Success")
+                                    if (result == "Success")
                                     {
                                         var retResponse = await client.GetRegisterUserByPhone(phoneNumber);
 
@@ -97,25 +97,25 @@ namespace QuanoVio
                                             // This body is a JSON string that holds the serialized
                                             // user, so it is decoded twice. Here the first pass
                                             // yields either the user JSON or the text "null".
-                                            var ret_response = JsonConvert.DeserializeObject<string>(await retResponse.Content.ReadAsStringAsync());
+                                            var userJson = JsonConvert.DeserializeObject<string>(await retResponse.Content.ReadAsStringAsync());
 
                                             // The text "null" means no profile is registered for
                                             // this number, so the customer goes on to
                                             // CreateProfile.
-                                            if (ret_response != "null")
+                                            if (userJson != "null")
                                             {
-                                                RegisterUser _User = JsonConvert.DeserializeObject<RegisterUser>(ret_response);
+                                                RegisterUser user = JsonConvert.DeserializeObject<RegisterUser>(userJson);
 
-                                                BindingClass.CreateProfileVM.FirstName = _User.FirstName;
-                                                BindingClass.CreateProfileVM.LastName = _User.LastName;
-                                                BindingClass.CreateProfileVM.Phone = _User.PhoneNumber;
-                                                BindingClass.CreateProfileVM.CNIC = _User.CNIC;
-                                                BindingClass.CreateProfileVM.FImage = _User.CnicFrontImage;
-                                                BindingClass.CreateProfileVM.BImage = _User.CnicBackImage;
+                                                BindingClass.CreateProfileVM.FirstName = user.FirstName;
+                                                BindingClass.CreateProfileVM.LastName = user.LastName;
+                                                BindingClass.CreateProfileVM.Phone = user.PhoneNumber;
+                                                BindingClass.CreateProfileVM.CNIC = user.CNIC;
+                                                BindingClass.CreateProfileVM.FImage = user.CnicFrontImage;
+                                                BindingClass.CreateProfileVM.BImage = user.CnicBackImage;
 
                                                 // The profile is stored locally before navigation
                                                 // replaces this page.
-                                                await App.Database.SaveRegisterUserAsync(_User);
+                                                await App.Database.SaveRegisterUserAsync(user);
 
                                                 // The loading overlay is hidden before the alert so
                                                 // it does not cover the dialog.
@@ -215,9 +215,9 @@ namespace QuanoVio
 
                         if (response.StatusCode == System.Net.HttpStatusCode.OK)
                         {
-                            var i_response = JsonConvert.DeserializeObject<string>(await response.Content.ReadAsStringAsync());
+                            var result = JsonConvert.DeserializeObject<string>(await response.Content.ReadAsStringAsync());
 
-                            if (i_response == "Success")
+                            if (result == "Success")
                             {
                                 UserDialogs.Instance.HideLoading();
                             }

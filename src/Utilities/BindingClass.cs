@@ -17,7 +17,7 @@ namespace QuanoVio.Utilities
         /// </summary>
         internal static List<ForexModal> LstForexModal { get => lstForexModal; set => lstForexModal = value; }
         internal static List<PopupModalVM> PopupModalVMs { get => popupModalVMs; set => popupModalVMs = value; }
-        internal static ForexRatesScreenVM ForexRatesScreenVM { get => forexItems; set => forexItems = value; }
+        internal static ForexRatesScreenVM ForexRatesScreenVM { get => forexRatesScreenVM; set => forexRatesScreenVM = value; }
         internal static List<PopupModalVM> PopupModalVMCurrencyConvertere { get => popupModalVMCurrencyConvertere; set => popupModalVMCurrencyConvertere = value; }
         internal static List<BranchLocatorVM> MinDistBranches { get => minDistBranches; set => minDistBranches = value; }
         internal static List<BranchLocatorVM> BranchLocatorVMs { get => branchLocatorVMs; set => branchLocatorVMs = value; }
@@ -37,7 +37,7 @@ namespace QuanoVio.Utilities
         /// </summary>
         static List<ForexModal> lstForexModal = new List<ForexModal>();
         static List<PopupModalVM> popupModalVMs = new List<PopupModalVM>();
-        static ForexRatesScreenVM forexItems = new ForexRatesScreenVM();
+        static ForexRatesScreenVM forexRatesScreenVM = new ForexRatesScreenVM();
         static List<PopupModalVM> popupModalVMCurrencyConvertere = new List<PopupModalVM>();
         static List<BranchLocatorVM> branchLocatorVMs = new List<BranchLocatorVM>();
         static List<BranchLocatorVM> minDistBranches = new List<BranchLocatorVM>();

@@ -36,27 +36,27 @@ namespace QuanoVio.Utilities
 
         public static async Task<bool> CheckForMediaPermission()
         {
-            var InUseStatus = await Permissions.CheckStatusAsync<Permissions.Camera>();
+            var CameraStatus = await Permissions.CheckStatusAsync<Permissions.Camera>();
 
-            if (InUseStatus != PermissionStatus.Granted)
+            if (CameraStatus != PermissionStatus.Granted)
             {
-                InUseStatus = await Permissions.RequestAsync<Permissions.Camera>();
+                CameraStatus = await Permissions.RequestAsync<Permissions.Camera>();
             }
 
-            var AlwaysStatus = await Permissions.CheckStatusAsync<Permissions.StorageWrite>();
+            var StorageWriteStatus = await Permissions.CheckStatusAsync<Permissions.StorageWrite>();
 
-            if (AlwaysStatus != PermissionStatus.Granted)
+            if (StorageWriteStatus != PermissionStatus.Granted)
             {
-                AlwaysStatus = await Permissions.RequestAsync<Permissions.StorageWrite>();
+                StorageWriteStatus = await Permissions.RequestAsync<Permissions.StorageWrite>();
             }
 
-            var InUseStatus1 = await Permissions.CheckStatusAsync<Permissions.StorageRead>();
+            var StorageReadStatus = await Permissions.CheckStatusAsync<Permissions.StorageRead>();
 
-            if (InUseStatus1 != PermissionStatus.Granted)
+            if (StorageReadStatus != PermissionStatus.Granted)
             {
-                InUseStatus1 = await Permissions.RequestAsync<Permissions.StorageRead>();
+                StorageReadStatus = await Permissions.RequestAsync<Permissions.StorageRead>();
             }
-            if (InUseStatus == PermissionStatus.Granted && InUseStatus1 == PermissionStatus.Granted && AlwaysStatus == PermissionStatus.Granted)
+            if (CameraStatus == PermissionStatus.Granted && StorageReadStatus == PermissionStatus.Granted && StorageWriteStatus == PermissionStatus.Granted)
             {
                 return true;
             }
@@ -149,9 +149,9 @@ namespace QuanoVio.Utilities
                     }
                     else
                     {
-                        double leftObjLow = Convert.ToDouble(leftObj.High);
-                        double rightObjLow = Convert.ToDouble(rightObj.High);
-                        double calculatedValue = (leftObjLow / rightObjLow) * Convert.ToDouble(leftCurrency);
+                        double leftObjHigh = Convert.ToDouble(leftObj.High);
+                        double rightObjHigh = Convert.ToDouble(rightObj.High);
+                        double calculatedValue = (leftObjHigh / rightObjHigh) * Convert.ToDouble(leftCurrency);
                         var newCalculated = calculatedValue.ToString("#.#");
                         if (newCalculated == "")
                         {
@@ -571,7 +571,7 @@ namespace QuanoVio.Utilities
 
 
                                         var oldNews = new List<NewsAndPromotionsVM>();
-                                        var Vm = new List<NewsAndPromotionsVM>();
+                                        var newNews = new List<NewsAndPromotionsVM>();
                                         oldNews = await App.Database.GetNewsAndPromotionsAsync();
                                         if (oldNews.Count > 0)
                                         {
@@ -587,7 +587,7 @@ namespace QuanoVio.Utilities
                                                     // In this path only new items are added to the list
                                                     // shown. In the forceUpdate path every item is
                                                     // shown.
-                                                    Vm.Add(item);
+                                                    newNews.Add(item);
                                                     await App.Database.SaveNewsAndPromotionsAsync(item);
                                                 }
                                             }
@@ -600,12 +600,12 @@ namespace QuanoVio.Utilities
                                                 item.RefNumber = refNumber;
                                                 ShowLocalNotification(100, item.Header, item.Description, "");
                                                 badgeCount = vm.Count;
-                                                Vm.Add(item);
+                                                newNews.Add(item);
                                                 await App.Database.SaveNewsAndPromotionsAsync(item);
                                             }
                                         }
 
-                                        BindingClass.NewsAndPromotionsVMPage.NewsAndPromotionsVMs = Vm;
+                                        BindingClass.NewsAndPromotionsVMPage.NewsAndPromotionsVMs = newNews;
                                     }
                                 }
                             }
@@ -1164,13 +1164,13 @@ namespace QuanoVio.Utilities
                                             var json = await responseMessage.Content.ReadAsStringAsync();
                                             var JSONString = JsonConvert.DeserializeObject<string>(json);
 
-                                            var orderUserVMsss = JsonConvert.DeserializeObject<List<OrderUserVM>>(JSONString);
-                                            if (orderUserVMsss.Count > 0)
+                                            var orderUserVMs = JsonConvert.DeserializeObject<List<OrderUserVM>>(JSONString);
+                                            if (orderUserVMs.Count > 0)
                                             {
                                                 await App.Database.DropAndCreateOrderUserVM();
-                                                await App.Database.BulkSaveOrderAsync(orderUserVMsss);
+                                                await App.Database.BulkSaveOrderAsync(orderUserVMs);
 
-                                                BindingClass.MyOrdesVM.OrderUserVMs = AssignUsersOrderDataToVM(orderUserVMsss);
+                                                BindingClass.MyOrdesVM.OrderUserVMs = AssignUsersOrderDataToVM(orderUserVMs);
 
                                             }
                                         }

@@ -56,9 +56,9 @@ namespace QuanoVio.UserModViews.PopupModals
         {
             if (e.Item != null)
             {
-                var ite = e.Item as ProductCurrenciesPopupVM;
-                BindingClass.CreateOrderVM.TitleCurrency = ite.CurrencyCode;
-                BindingClass.CreateOrderVM.ImgCurrency = ite.Img;
+                var item = e.Item as ProductCurrenciesPopupVM;
+                BindingClass.CreateOrderVM.TitleCurrency = item.CurrencyCode;
+                BindingClass.CreateOrderVM.ImgCurrency = item.Img;
                 // The order's currency is set first, and the popup closes only after the
                 // conversion finishes.
                 await MethodUtil.ConvertPlaceOrderCurrencyAsync();
