@@ -387,8 +387,6 @@ namespace QuanoVio
                         }
                         if (listDist.Count > 0)
                         {
-                            List<int> lst = new List<int>();
-
                             BindingClass.MinDistBranches.Clear();
                             int minInd = 0;
                             int minInd2 = 0;

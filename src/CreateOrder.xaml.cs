@@ -244,7 +244,6 @@ namespace QuanoVio
                                                 phoneNumber = registeredUser.PhoneNumber
 
                                             };
-                                            var ordx = JsonConvert.SerializeObject(order);
                                             var responseResult = await RestService.For<IRefitData>
                                                         (StaticVariables.APILinkXPRT).PostOrder(order);
 

@@ -77,8 +77,6 @@ namespace QuanoVio
                                     {
                                         user.IsActive = true;
                                     }
-                                    string parameter = JsonConvert.SerializeObject(user);
-
                                     HttpResponseMessage responseMessage = await RestService.For<IRefitData>(StaticVariables.APILinkXPRT).PostRegisterUser(user, false);
                                     // Only status 200 is read as an answer; any other status is
                                     // reported as maintenance.
@@ -186,7 +184,6 @@ namespace QuanoVio
                                                 CreatedDateTime = DateTime.Now
                                             };
                                             IRefitData api = RestService.For<IRefitData>(StaticVariables.APILinkXPRT);
-                                            string parameter = JsonConvert.SerializeObject(user);
                                             HttpResponseMessage responseMessage = await api.PostRegisterUser(user, false);
                                             // Only status 200 is read as an answer; any other
                                             // status is reported as maintenance.

@@ -241,7 +241,6 @@ namespace QuanoVio
                                         if (BindingClass.EditProfileVM.Phone == "920000000000")
                                             registerUser.IsActive = true;
 
-                                        var json = JsonConvert.SerializeObject(registerUser);
                                         // The second argument is passed as true to
                                         // PostRegisterUser on both platforms.
                                         HttpResponseMessage response = await RestService.For<IRefitData>(StaticVariables.APILinkXPRT).PostRegisterUser(registerUser, true);
@@ -319,7 +318,6 @@ namespace QuanoVio
                                                     IsActive = isActive
                                                 };
 
-                                                var json = JsonConvert.SerializeObject(registerUser);
                                                 HttpResponseMessage response = await RestService.For<IRefitData>(StaticVariables.APILinkXPRT).PostRegisterUser(registerUser, true);
                                                 if (response.StatusCode == HttpStatusCode.OK)
                                                 {

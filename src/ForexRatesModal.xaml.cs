@@ -1,6 +1,5 @@
 using QuanoVio.Modals;
 using QuanoVio.Utilities;
-using Newtonsoft.Json;
 using Refit;
 using Rg.Plugins.Popup.Services;
 using System;
@@ -153,7 +152,6 @@ namespace QuanoVio
                               ).ToList();
 
 
-                var json = JsonConvert.SerializeObject(StaticVariables.LstSelectedForexITems);
                 Utilities.BindingClass.ForexRatesScreenVM.ForexItems = filteredList;
             }
         }

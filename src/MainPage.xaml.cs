@@ -119,7 +119,7 @@ namespace QuanoVio
                                     Message = "An account is required to use this feature.",
                                     OkText = "Create/Login Account",
                                     CancelText = "Cancel"
-                                }); ;
+                                });
                             if (result)
                             {
                                 // The CreateUser page is pushed onto this page's navigation, not

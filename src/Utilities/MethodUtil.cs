@@ -137,7 +137,7 @@ namespace QuanoVio.Utilities
                         // The result is the left amount times the left rate divided by the right
                         // rate. With left Low 280, right Low 1 and an amount of 2, the right side
                         // shows 560.
-                        double calculatedValue = (leftObjLow / rightObjLow) * Convert.ToDouble(leftCurrency);
+                        double calculatedValue = (leftObjLow / rightObjLow) * leftCurrency;
                         // The "#.#" format prints nothing for a value that rounds to zero, so an
                         // empty result is replaced with "0". For example, 0.04 formats as "".
                         var newCalculated = calculatedValue.ToString("#.#");
@@ -151,7 +151,7 @@ namespace QuanoVio.Utilities
                     {
                         double leftObjHigh = Convert.ToDouble(leftObj.High);
                         double rightObjHigh = Convert.ToDouble(rightObj.High);
-                        double calculatedValue = (leftObjHigh / rightObjHigh) * Convert.ToDouble(leftCurrency);
+                        double calculatedValue = (leftObjHigh / rightObjHigh) * leftCurrency;
                         var newCalculated = calculatedValue.ToString("#.#");
                         if (newCalculated == "")
                         {
